@@ -1,0 +1,31 @@
+namespace PCLControllerAndroid {
+    
+    
+    /// <summary>
+    ///  リソースの参照を検出するために ReSharper によって使用される疑似クラス
+    /// </summary>
+    public partial class Resource {
+        
+        public partial class Styleable {
+            
+            private Styleable() {
+            }
+        }
+        
+        public class Xml {
+            
+            // aapt resource value: 0x7F0F0000
+            public static int image_share_filepaths = 2131689472;
+
+            // aapt resource value: 0x7F0F0001
+            public static int xamarin_essentials_fileprovider_file_paths = 2131689473;
+
+            static Xml() {
+                global::Android.Runtime.ResourceIdManager.UpdateIdValues();
+            }
+
+            private Xml() {
+            }
+        }
+    }
+}

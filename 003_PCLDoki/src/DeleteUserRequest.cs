@@ -1,0 +1,6 @@
+namespace PCLDoki {
+	/// <summary>
+	/// Carries only the access token from DokiRequest.
+	/// </summary>
+	public class DeleteUserRequest : DokiRequest {}
+}
