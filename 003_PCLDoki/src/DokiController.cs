@@ -1592,7 +1592,7 @@ namespace PCLDoki
 
 			if (SavedVersion != PCLDevice.GetClientVersionName())
 			{
-				DialogResult response = DialogResult.Unknown;
+				DialogResult response = DialogResult.None;
 				if (string.IsNullOrEmpty(SavedVersion))
 				{
 					response = await controller.ShowLocalizedMessageBox("DDPS2_VersionIntro", DialogButtons.OK);
@@ -1745,9 +1745,9 @@ namespace PCLDoki
 
 		public static bool CheckInternetConnected()
 		{
-			ReachabilityType type = PCLNetwork.GetReachability();
+			NetworkStatus type = PCLNetwork.GetReachability();
 
-			return type != ReachabilityType.None;
+			return type != NetworkStatus.NotReachable;
 		}
 
 		public static async Task<bool> Loading(IPCLController controller)

@@ -7,6 +7,12 @@ namespace Melvibex.PCLController
 		Portrait,
 	}
 
+	public enum OSType
+	{
+		iOS = 0,
+		Android = 1,
+	}
+
 	/// <summary>
 	/// Device and app details supplied by each platform.
 	/// </summary>
