@@ -39,7 +39,7 @@ namespace AndroidVersion
             {
                 SoundPlayer.Play("send");
 
-                await this.ShowLocalizedMessageBox("DDPS2_SentContact", DialogButtons.Confirm);
+                await this.ShowLocalizedMessageBox("DDPS2_SentContact", DialogButtons.OK);
                 Finish();
             }
         }

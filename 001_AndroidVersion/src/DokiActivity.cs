@@ -366,7 +366,7 @@ namespace AndroidVersion
             else
             {
                 HideWaiting();
-                await ShowMessageBox(msg, DialogButtons.Confirm);
+                await ShowMessageBox(msg, DialogButtons.OK);
             }
 
             StartActivity(typeof(MainActivity));

@@ -43,8 +43,8 @@ namespace AndroidVersion
                     return;
                 }
 
-                var result = await this.ShowLocalizedMessageBox("DDPS2_Option_Language_Confirm", DialogButtons.ConfirmCancel);
-                if (result == DialogResult.Confirm)
+                var result = await this.ShowLocalizedMessageBox("DDPS2_Option_Language_Confirm", DialogButtons.OKCancel);
+                if (result == DialogResult.OK)
                 {
                     PCLDoki.DokiOption.Language = language;
 

@@ -193,7 +193,7 @@ namespace AndroidVersion
                 else
                 {
                     backButtonPressed = DateTime.Now;
-                    ShowLocalizedToast("back_confirm");
+                    this.ShowLocalizedToast("back_confirm");
                 }
             }
         }

@@ -119,8 +119,8 @@ namespace AndroidVersion
 				if (string.IsNullOrEmpty(link)) {
 					await controller.ShowMessageBox(title);
 				} else {
-					var dr = await controller.ShowMessageBox(title, DialogButtons.OkCancel);
-					if (dr == DialogResult.Yes)
+					var dr = await controller.ShowMessageBox(title, DialogButtons.OKCancel);
+					if (dr == DialogResult.OK)
 						controller.Browse(link);
 				}
 			}

@@ -34,7 +34,7 @@ namespace AndroidVersion {
         }
 
         public void DDPS2_Login() {
-            ShowLocalizedActionSheet(null,
+            this.ShowLocalizedActionSheet(null,
                 nameof(R.String.DDPS2_Option_AccountFacebook), new Action(FacebookClicked),
                 nameof(R.String.DDPS2_Option_AccountGoogle), new Action(GoogleClicked));
         }
@@ -79,7 +79,7 @@ namespace AndroidVersion {
             }
             else {
                 backButtonPressed = DateTime.Now;
-                ShowLocalizedToast("back_confirm");
+                this.ShowLocalizedToast("back_confirm");
             }
         }
 

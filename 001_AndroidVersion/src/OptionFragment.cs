@@ -100,7 +100,7 @@ namespace AndroidVersion
         /// </summary>
         private async void ClearCache()
         {
-            if (await IPCLControllerHelper.ShowLocalizedMessageBox(controller, "DDPS2_Option_AccountDeleteReConfirm", DialogButtons.YesNo) == DialogResult.YES)
+            if (await IPCLControllerHelper.ShowLocalizedMessageBox(controller, "DDPS2_Option_AccountDeleteReConfirm", DialogButtons.YesNo) == DialogResult.Yes)
             {
                 controller.ShowWaiting();
                 await System.Threading.Tasks.Task.Run(() =>

@@ -62,7 +62,7 @@ namespace AndroidVersion
                 // a refusal.
                 if (grantResults.Length == 0)
                 {
-                    ShowLocalizedToast("DDPS2_Permission_Required");
+                    this.ShowLocalizedToast("DDPS2_Permission_Required");
                 }
                 else
                 {
@@ -71,7 +71,7 @@ namespace AndroidVersion
                         // A single refusal shows the toast and returns without running the action.
                         if (result != Permission.Granted)
                         {
-                            ShowLocalizedToast("DDPS2_Permission_Required");
+                            this.ShowLocalizedToast("DDPS2_Permission_Required");
                             return;
                         }
                     }
@@ -163,7 +163,7 @@ namespace AndroidVersion
                     Android.Media.MediaScannerConnection.ScanFile(this, new string[] { destPath }, null, null);
                 }
 
-                ShowLocalizedToast("photo_saved");
+                this.ShowLocalizedToast("photo_saved");
             }
             catch (System.Exception e)
             {
@@ -177,7 +177,7 @@ namespace AndroidVersion
                 DoWithPermission(SavePhoto, "android.permission.WRITE_EXTERNAL_STORAGE");
             };
 
-            ShowLocalizedActionSheet(null,
+            this.ShowLocalizedActionSheet(null,
                 "save_photo", action);
         }
 

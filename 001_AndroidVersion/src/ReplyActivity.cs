@@ -105,7 +105,7 @@ namespace AndroidVersion
             // The order is sound, then ad, then confirmation, and only then is the result set and
             // the screen closed.
             await MoneyEngine.ShowTime();
-            await ShowLocalizedMessageBox("DDPS2_SentPostcard", DialogButtons.OK);
+            await this.ShowLocalizedMessageBox("DDPS2_SentPostcard", DialogButtons.OK);
 
             Intent i = new Intent();
             i.PutExtra("DokiKeyNames.MessageNo", nextMsgNo);
@@ -180,7 +180,7 @@ namespace AndroidVersion
                 }
             }
             if(fileToUpload == null) {
-                await ShowLocalizedMessageBox(R.String.error_picture, DialogButtons.OK);
+                await this.ShowLocalizedMessageBox(R.String.error_picture, DialogButtons.OK);
             }
         }
 
@@ -230,7 +230,7 @@ namespace AndroidVersion
         public void DDPS2_PhotoButton() {
             // Photos can be attached only to messages that DokiMessageCache reports as friendly.
             if(!DokiMessageCache.IsFriendly(msgNo)) {
-                ShowLocalizedMessageBox(R.String.DDPS2_PhotoLimit, DialogButtons.OK);
+                this.ShowLocalizedMessageBox(R.String.DDPS2_PhotoLimit, DialogButtons.OK);
                 return;
             }
 
@@ -238,7 +238,7 @@ namespace AndroidVersion
             if(PackageManager.HasSystemFeature("android.hardware.camera")) {
                 Action act = () => TakePhoto();
                 Action act2 = () => ChoosePhoto();
-                ShowLocalizedActionSheet(null,
+                this.ShowLocalizedActionSheet(null,
                     nameof(R.String.DDPS2_TakePhoto), act,
                     nameof(R.String.DDPS2_ChoosePhoto), act2);
             }

@@ -95,7 +95,7 @@ namespace AndroidVersion
             if(result == 1L) {
                 SoundPlayer.Play("send");
                 await MoneyEngine.ShowTime();
-                await ShowLocalizedMessageBox(R.String.DDPS2_SentPostcard, DialogButtons.OK);
+                await this.ShowLocalizedMessageBox(R.String.DDPS2_SentPostcard, DialogButtons.OK);
                 Finish();
             }
             else if(result == -1L) {

@@ -147,23 +147,23 @@ namespace Melvibex.PCLController {
             intent.SetData (Android.Net.Uri.Parse (url));
             StartActivity (intent);
         }
-        public Task<DialogResult> ShowMessageBox (string text, DialogButtons buttons = DialogButtons.Ok) {
+        public Task<DialogResult> ShowMessageBox (string text, DialogButtons buttons = DialogButtons.OK) {
             var tcs = new TaskCompletionSource<DialogResult> ();
             AlertDialog.Builder builder = new AlertDialog.Builder (this);
             builder.SetMessage (text);
             DialogResult cancelResult = DialogResult.Cancel;
-            if (buttons == DialogButtons.Ok) {
+            if (buttons == DialogButtons.OK) {
                 builder.SetPositiveButton (PCLLocal.GetString ("ok"), (s, e) => {
-                    tcs.TrySetResult (DialogResult.Ok);
+                    tcs.TrySetResult (DialogResult.OK);
                 });
-            } else if (buttons == DialogButtons.OkCancel) {
+            } else if (buttons == DialogButtons.OKCancel) {
                 builder.SetPositiveButton (PCLLocal.GetString ("ok"), (s, e) => {
-                    tcs.TrySetResult (DialogResult.Ok);
+                    tcs.TrySetResult (DialogResult.OK);
                 });
                 builder.SetNegativeButton (PCLLocal.GetString ("cancel"), (s, e) => {
                     tcs.TrySetResult (DialogResult.Cancel);
                 });
-            } else if (buttons == DialogButtons.YesNoNoaskAdditionalButton) {
+            } else if (buttons == DialogButtons.YesNo) {
                 builder.SetPositiveButton (PCLLocal.GetString ("yes"), (s, e) => {
                     tcs.TrySetResult (DialogResult.Yes);
                 });
@@ -171,7 +171,7 @@ namespace Melvibex.PCLController {
                     tcs.TrySetResult (DialogResult.No);
                 });
                 cancelResult = DialogResult.No;
-            } else if (buttons == DialogButtons.YesNoNoask) {
+            } else if (buttons == DialogButtons.YesNoNoAsk) {
                 builder.SetPositiveButton (PCLLocal.GetString ("yes"), (s, e) => {
                     tcs.TrySetResult (DialogResult.Yes);
                 });
@@ -179,7 +179,7 @@ namespace Melvibex.PCLController {
                     tcs.TrySetResult (DialogResult.No);
                 });
                 builder.SetNeutralButton (PCLLocal.GetString ("noask"), (sender, e) => {
-                    tcs.TrySetResult (DialogResult.BecomeNoaskMode);
+                    tcs.TrySetResult (DialogResult.NoAsk);
                 });
                 cancelResult = DialogResult.No;
             }

@@ -34,11 +34,11 @@ namespace Melvibex.PCLController
                 var networkState = NetConnectivity.ConnectionProfiles;
                 if (networkState.Contains(Xamarin.Essentials.ConnectionProfile.WiFi))
                 {
-                    return NetworkStatus.WiFi;
+                    return NetworkStatus.ReachableViaWiFiNetwork;
                 }
                 else
                 {
-                    return NetworkStatus.Mobile;
+                    return NetworkStatus.ReachableViaCarrierDataNetwork;
                 }
             }
 

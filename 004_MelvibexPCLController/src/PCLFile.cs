@@ -46,7 +46,7 @@ namespace Melvibex.PCLController
 			return real.WriteAllTextAsync (path, text);
 		}
 
-		public static void DeleteFile(string path) {
+		public static void DeleteFile(this string path) {
 			real.DeleteFile (path);
 		}
 

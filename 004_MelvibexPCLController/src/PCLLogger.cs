@@ -10,7 +10,7 @@ namespace Melvibex.PCLController
 		/// <summary>
 		/// Currently discards all output; the platform logger is stored but not called.
 		/// </summary>
-		public static void WriteLog(string text, params object[] args) {
+		public static void WriteLog(this string text, params object[] args) {
 		}
 
 		public static void WriteObject(string nameOfTarget, object target) {
