@@ -5,6 +5,7 @@ using Xunit;
 
 namespace Tests
 {
+	[Collection("phone")]
 	public class LocalizationTests
 	{
 		static LocalizationTests()

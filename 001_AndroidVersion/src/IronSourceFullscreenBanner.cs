@@ -3,7 +3,6 @@ using System.Threading.Tasks;
 using Melvibex.PCLController;
 using Com.Ironsource.Mediationsdk;
 using Com.Ironsource.Mediationsdk.Adunit.Adapter.Utility;
-using Com.Ironsource.Mediationsdk.Impressions;
 using Com.Ironsource.Mediationsdk.Logger;
 using Com.Ironsource.Mediationsdk.Sdk;
 using Xamarin.Essentials;

@@ -11,7 +11,6 @@ using Android.OS;
 using Android.Gms.Tasks;
 using Android.Runtime;
 using AndroidX.Preference;
-using Com.IronSource.Aura.Analytics;
 using AndroidX.Fragment.App;
 using Android.Views;
 using Android.Text;
@@ -20,7 +19,6 @@ using System.Net.Http;
 using Android.Graphics;
 using Android.Widget;
 using PCLDoki;
-using Firebase.Iid;
 
 namespace AndroidVersion
 {

@@ -3,8 +3,6 @@ using Android.App;
 using Android.Gms.Tasks;
 using Android.Util;
 using Melvibex.PCLController;
-using Java.Security;
-using Org.Json;
 using Xamarin.Essentials;
 
 #pragma warning disable CS0618

@@ -19,7 +19,6 @@ using Android.Util;
 using Melvibex.PCLController;
 using DialogFragment = AndroidX.Fragment.App.DialogFragment;
 using Android.Webkit;
-using Android.Transitions;
 
 #pragma warning disable CS0618
 #pragma warning restore CS0618

@@ -4,7 +4,6 @@ using System.Security.Cryptography;
 using System.Text;
 using Android.App;
 using Android.Content;
-using Android.Net.Wifi;
 using Android.OS;
 using Android.Provider;
 using Android.Runtime;

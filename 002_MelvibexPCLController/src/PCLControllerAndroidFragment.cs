@@ -18,10 +18,6 @@ using Debug = System.Diagnostics.Debug;
 using Exception = System.Exception;
 using System.Text;
 using System.Collections.Generic;
-using Java.Net;
-using AndroidX.AppCompat.Widget;
-using AndroidX.AppCompat.Content.Res;
-using AndroidX.AppCompat.Graphics.Drawable;
 
 namespace Melvibex.PCLController {
     public class PCLControllerAndroidFragment : AppCompatActivity,IPCLController {

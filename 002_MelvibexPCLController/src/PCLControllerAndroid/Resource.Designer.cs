@@ -6,6 +6,27 @@ namespace PCLControllerAndroid {
     /// </summary>
     public partial class Resource {
         
+        public class Color {
+            
+            // aapt resource value: 0x7F050100
+            public static int ttt = 2131034368;
+        }
+        
+        public class Id {
+            
+            // aapt resource value: 0x7F080100
+            public static int loading_layout = 2131230976;
+
+            // aapt resource value: 0x7F080101
+            public static int loading_msg = 2131230977;
+        }
+        
+        public class Layout {
+            
+            // aapt resource value: 0x7F0B0100
+            public static int WaitingDialog = 2131427584;
+        }
+        
         public partial class Styleable {
             
             private Styleable() {
