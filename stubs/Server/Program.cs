@@ -3,7 +3,8 @@
 // then prints "listening on 127.0.0.1:PORT".
 // Settings (environment variables):
 //   SERVER_PORT            the proxy's port (default 8888)
-//   SERVER_CA_FILE         where the CA certificate (PEM) goes (default SSL_CERT_FILE, else ca.pem)
+//   SERVER_CA_FILE         where the CA certificate (PEM) goes (default SSL_CERT_FILE, else ca.pem beside the program);
+//                          a file there that holds anything else (such as the system's bundle) is left alone
 //   SERVER_MIN_VERSION     CheckServer answers LimitVersion to a client version below it (default 0)
 //   SERVER_DOWN            1: CheckServer answers ServerDown
 //   SERVER_NOTICE          a notice that CheckServer sends (the same text in every language)
@@ -12,7 +13,13 @@
 //   SERVER_FACEBOOK_NAME, SERVER_GOOGLE_NAME  the name of the one account of each sign-in
 using Server;
 
-File.WriteAllText(Settings.Get("SERVER_CA_FILE") ?? Settings.Get("SSL_CERT_FILE") ?? "ca.pem", Proxy.MakeCa());
+string caFile = Settings.Get("SERVER_CA_FILE") ?? Settings.Get("SSL_CERT_FILE") ?? Path.Combine(AppContext.BaseDirectory, "ca.pem");
+if (File.Exists(caFile) && new FileInfo(caFile).Length > 0 && !File.ReadAllText(caFile).StartsWith("# " + Proxy.CaName))
+{
+	Console.Error.WriteLine($"{caFile} holds something other than this server's CA; set SERVER_CA_FILE or SSL_CERT_FILE to another file");
+	return 1;
+}
+File.WriteAllText(caFile, Proxy.MakeCa());
 Proxy.Hosts["ddps2.api.example"] = Api.ApiHost;
 Proxy.Hosts["ddps2.image.example"] = Api.ImageHost;
 Proxy.Hosts["captcha.example"] = Outside.CaptchaPage;
@@ -23,6 +30,7 @@ Proxy.Hosts["www.googleapis.com"] = Outside.GoogleApis;
 Proxy.Hosts["translate.google.com"] = Outside.Translate;
 Proxy.Hosts["www.bing.com"] = Outside.Probe;
 await Proxy.Run(Settings.Number("SERVER_PORT", 8888));
+return 0;
 
 namespace Server
 {

@@ -42,17 +42,18 @@ namespace Server
 		public static readonly Dictionary<string, Func<Req, Resp>> Hosts = new(StringComparer.OrdinalIgnoreCase);
 		static readonly Dictionary<string, X509Certificate2> certs = new();
 		static readonly object gate = new();
+		public const string CaName = "Postcards stand-in CA";
 		static X509Certificate2 ca;
 
-		// Makes the CA and returns its certificate as PEM.
+		// Makes the CA and returns its certificate as PEM, after a line that names it.
 		public static string MakeCa()
 		{
-			var request = new CertificateRequest("CN=Postcards stand-in CA", ECDsa.Create(ECCurve.NamedCurves.nistP256), HashAlgorithmName.SHA256);
+			var request = new CertificateRequest("CN=" + CaName, ECDsa.Create(ECCurve.NamedCurves.nistP256), HashAlgorithmName.SHA256);
 			request.CertificateExtensions.Add(new X509BasicConstraintsExtension(true, false, 0, true));
 			request.CertificateExtensions.Add(new X509KeyUsageExtension(X509KeyUsageFlags.KeyCertSign | X509KeyUsageFlags.CrlSign, true));
 			request.CertificateExtensions.Add(new X509SubjectKeyIdentifierExtension(request.PublicKey, false));
 			ca = request.CreateSelfSigned(DateTimeOffset.UtcNow.AddDays(-1), DateTimeOffset.UtcNow.AddYears(5));
-			return ca.ExportCertificatePem() + "\n";
+			return $"# {CaName}\n{ca.ExportCertificatePem()}\n";
 		}
 
 		static X509Certificate2 CertificateFor(string host)

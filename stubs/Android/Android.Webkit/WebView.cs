@@ -133,7 +133,10 @@ namespace Android.Webkit
 		}
 
 		/// <summary>Follows a link of the shown page, as a tap on it does.</summary>
-		internal void FollowLink(int index) => Navigate(new Uri(new Uri(Url), Links[index]).ToString());
+		internal void FollowLink(int index) => Navigate(Resolve(Url, Links[index]));
+
+		/// <summary>A link as the page gives it when absolute (a custom scheme stays exactly as written), else resolved against the page.</summary>
+		internal static string Resolve(string page, string link) => Uri.TryCreate(link, UriKind.Absolute, out _) ? link : new Uri(new Uri(page), link).ToString();
 
 		void Navigate(string url)
 		{
@@ -152,7 +155,7 @@ namespace Android.Webkit
 				using var response = await http.GetAsync(url, token);
 				if ((int)response.StatusCode >= 300 && (int)response.StatusCode < 400 && response.Headers.Location != null)
 				{
-					Navigate(new Uri(new Uri(url), response.Headers.Location).ToString());
+					Navigate(Resolve(url, response.Headers.Location.OriginalString));
 					return;
 				}
 				response.EnsureSuccessStatusCode();

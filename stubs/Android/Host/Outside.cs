@@ -42,7 +42,7 @@ namespace Phone
 						Device.Event($"browser page: {url} {(int)response.StatusCode}");
 						return;
 					}
-					url = new Uri(new Uri(url), location).ToString();
+					url = Android.Webkit.WebView.Resolve(url, location.OriginalString);
 					var uri = Android.Net.Uri.Parse(url);
 					if (ActivityManager.Match(uri) != null)
 					{
