@@ -1,15 +1,58 @@
 using System;
+using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
 
 namespace Tests
 {
+	/// <summary>The server stand-in in its own process, with its settings, on a free port.</summary>
+	sealed class ServerProcess : IDisposable
+	{
+		readonly Process process;
+
+		public ServerProcess(params (string name, string value)[] settings)
+		{
+			var listener = new TcpListener(IPAddress.Loopback, 0);
+			listener.Start();
+			Port = ((IPEndPoint)listener.LocalEndpoint).Port;
+			listener.Stop();
+			CaFile = Path.Combine(PhoneProcess.NewDataDir(), "ca.pem");
+			var start = new ProcessStartInfo("dotnet", new[] { Path.Combine(AppContext.BaseDirectory, "Server.dll") })
+			{
+				RedirectStandardOutput = true,
+				RedirectStandardError = true,
+			};
+			start.Environment["SERVER_PORT"] = Port.ToString();
+			start.Environment["SERVER_CA_FILE"] = CaFile;
+			foreach (var (name, value) in settings) start.Environment[name] = value;
+			process = Process.Start(start);
+			process.StandardError.ReadToEndAsync();
+			string line;
+			while ((line = process.StandardOutput.ReadLine()) != null && !line.StartsWith("listening on")) { }
+			process.StandardOutput.ReadToEndAsync();
+		}
+
+		public int Port { get; }
+
+		public string CaFile { get; }
+
+		public void Dispose()
+		{
+			process.Kill();
+			process.Dispose();
+		}
+	}
+
 	/// <summary>A stand-in phone in its own process (one phone a process), driven by console commands.</summary>
 	static class PhoneProcess
 	{
 		public static string NewDataDir() => Directory.CreateTempSubdirectory("phone").FullName;
 
-		public static string Run(string dataDir, params string[] commands)
+		/// <summary>Runs the phone on a data folder, against the server when one is given, and returns its screens.</summary>
+		public static string[] Run(string dataDir, ServerProcess server, params string[] commands)
 		{
 			var start = new ProcessStartInfo("dotnet", new[] { Path.Combine(AppContext.BaseDirectory, "example.dll"), "--data", dataDir })
 			{
@@ -17,13 +60,22 @@ namespace Tests
 				RedirectStandardOutput = true,
 				RedirectStandardError = true,
 			};
+			foreach (var name in new[] { "HTTP_PROXY", "HTTPS_PROXY", "http_proxy", "https_proxy", "ALL_PROXY", "all_proxy" }) start.Environment.Remove(name);
+			if (server != null)
+			{
+				start.Environment["HTTP_PROXY"] = start.Environment["HTTPS_PROXY"] = "http://127.0.0.1:" + server.Port;
+				start.Environment["SSL_CERT_FILE"] = server.CaFile;
+			}
 			using var process = Process.Start(start);
 			var error = process.StandardError.ReadToEndAsync();
 			foreach (var command in commands) process.StandardInput.WriteLine(command);
 			process.StandardInput.Close();
 			var output = process.StandardOutput.ReadToEnd();
 			if (!process.WaitForExit(120000)) process.Kill();
-			return output + error.Result;
+			return output.Split("== ").Skip(1).Select(s => "== " + s).Append(error.Result).ToArray();
 		}
+
+		/// <summary>The first start on a new phone, through the terms, captcha and gender screens to the main menu.</summary>
+		public static readonly string[] SignUp = { "press positive", "tap DDPS2_AgreeButton", "link 0", "tap MaleClicked", "tap DDPS2_Start" };
 	}
 }

@@ -17,11 +17,10 @@ namespace Tests
 		[Fact]
 		public void WithNoServerTheLoadingScreenShowsErrorConnectAndOkClosesTheApp()
 		{
-			var output = PhoneProcess.Run(PhoneProcess.NewDataDir(), "press positive");
-			var screens = output.Split("== ").Skip(1).ToArray();
-			Assert.StartsWith("LoadingActivity", screens[0]);
+			var screens = PhoneProcess.Run(PhoneProcess.NewDataDir(), null, "press positive");
+			Assert.StartsWith("== LoadingActivity", screens[0]);
 			Assert.Contains("message: Cannot connect to the server.", screens[0]);
-			Assert.StartsWith("(app closed)", screens[1]);
+			Assert.StartsWith("== (app closed)", screens[1]);
 		}
 	}
 

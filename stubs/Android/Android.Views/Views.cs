@@ -426,12 +426,7 @@ namespace Android.Views
 				if (types.TryGetValue(name, out var known)) return known;
 				var stubs = typeof(View).Assembly;
 				var found = stubs.GetType("Android.Widget." + name) ?? stubs.GetType("Android.Views." + name) ?? stubs.GetType("Android.Webkit." + name);
-				if (found == null && name.StartsWith("androidx."))
-				{
-					var parts = name.Split('.').Select(p => char.ToUpperInvariant(p[0]) + p.Substring(1)).ToArray();
-					parts[0] = "AndroidX";
-					found = stubs.GetType(string.Join(".", parts));
-				}
+				if (found == null && name.StartsWith("androidx.")) found = stubs.GetType(name, false, true);
 				found ??= AppDomain.CurrentDomain.GetAssemblies().Select(a => a.GetType(name)).FirstOrDefault(t => t != null);
 				return types[name] = found ?? throw new InvalidOperationException("no view class " + name);
 			}

@@ -2,6 +2,8 @@
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
+using System.Diagnostics;
+using System.Linq;
 using System.Threading;
 
 namespace Phone
@@ -21,6 +23,10 @@ namespace Phone
 		public static void Start()
 		{
 			if (thread != null) return;
+			DiagnosticListener.AllListeners.Subscribe(new Observer<DiagnosticListener>(listener =>
+			{
+				if (listener.Name == "HttpHandlerDiagnosticListener") listener.Subscribe(new Observer<KeyValuePair<string, object>>(CountRequest), name => name.StartsWith("System.Net.Http.HttpRequestOut"));
+			}));
 			thread = new Thread(Run) { IsBackground = true, Name = "main" };
 			thread.Start();
 		}
@@ -58,7 +64,33 @@ namespace Phone
 
 		public static void Invoke(Action action) => Invoke(() => { action(); return 0; });
 
-		/// <summary>Waits until nothing has been queued for the given quiet time.</summary>
+		static int requests;
+
+		/// <summary>An HTTP request the phone is waiting for keeps the loop busy, as the work it brings back is still to come.</summary>
+		static void CountRequest(KeyValuePair<string, object> e)
+		{
+			if (e.Key.EndsWith(".Start")) Interlocked.Increment(ref requests);
+			else if (e.Key.EndsWith(".Stop"))
+			{
+				Interlocked.Exchange(ref lastActivity, DateTime.UtcNow.Ticks);
+				Interlocked.Decrement(ref requests);
+			}
+		}
+
+		sealed class Observer<T> : IObserver<T>
+		{
+			readonly Action<T> next;
+
+			public Observer(Action<T> next) { this.next = next; }
+
+			public void OnNext(T value) => next(value);
+
+			public void OnError(Exception error) { }
+
+			public void OnCompleted() { }
+		}
+
+		/// <summary>Waits until nothing has been queued for the given quiet time, no request is on its way and no timer is due within a second.</summary>
 		public static void WaitIdle(int quietMillis = 500)
 		{
 			while (true)
@@ -66,7 +98,9 @@ namespace Phone
 				Thread.Sleep(50);
 				FireTimers();
 				var since = new TimeSpan(DateTime.UtcNow.Ticks - Interlocked.Read(ref lastActivity));
-				if (queue.Count == 0 && Volatile.Read(ref running) == 0 && since.TotalMilliseconds >= quietMillis) return;
+				bool timerDue;
+				lock (timers) timerDue = timers.Any(t => t.at < DateTime.UtcNow.AddSeconds(1));
+				if (queue.Count == 0 && Volatile.Read(ref running) == 0 && Volatile.Read(ref requests) == 0 && !timerDue && since.TotalMilliseconds >= quietMillis) return;
 			}
 		}
 

@@ -20,13 +20,18 @@ namespace Phone
 				return;
 			}
 			var url = intent.Data?.ToString();
+			if (url != null && (url.StartsWith("market:") || url.StartsWith("https://play.google.com/")))
+			{
+				Device.Event("store: " + url);
+				return;
+			}
 			if (intent.Action == Intent.ActionView && url != null && (url.StartsWith("http://") || url.StartsWith("https://")))
 			{
 				Device.Event("browser: " + url);
 				Browse(url);
 				return;
 			}
-			Device.Event((url != null && url.StartsWith("market:") ? "store: " : "outside: ") + intent);
+			Device.Event("outside: " + intent);
 		}
 
 		static async void Browse(string url)
