@@ -52,9 +52,14 @@ namespace Tests
 		public static string NewDataDir() => Directory.CreateTempSubdirectory("phone").FullName;
 
 		/// <summary>Runs the phone on a data folder, against the server when one is given, and returns its screens.</summary>
-		public static string[] Run(string dataDir, ServerProcess server, params string[] commands)
+		public static string[] Run(string dataDir, ServerProcess server, params string[] commands) => RunIn(null, dataDir, server, commands);
+
+		/// <summary>The same, on a phone set to a locale such as ko-KR.</summary>
+		public static string[] RunIn(string locale, string dataDir, ServerProcess server, params string[] commands)
 		{
-			var start = new ProcessStartInfo("dotnet", new[] { Path.Combine(AppContext.BaseDirectory, "example.dll"), "--data", dataDir })
+			var args = new List<string> { Path.Combine(AppContext.BaseDirectory, "example.dll"), "--data", dataDir };
+			if (locale != null) args.AddRange(new[] { "--locale", locale });
+			var start = new ProcessStartInfo("dotnet", args)
 			{
 				RedirectStandardInput = true,
 				RedirectStandardOutput = true,
@@ -77,5 +82,15 @@ namespace Tests
 
 		/// <summary>The first start on a new phone, through the terms, captcha and gender screens to the main menu.</summary>
 		public static readonly string[] SignUp = { "press positive", "tap DDPS2_AgreeButton", "link 0", "tap MaleClicked", "tap DDPS2_Start" };
+
+		public static readonly string[] SignUpFemale = { "press positive", "tap DDPS2_AgreeButton", "link 0", "tap FemaleClicked", "tap DDPS2_Start" };
+
+		public static string[] Then(this string[] first, params string[] more) => first.Concat(more).ToArray();
+
+		/// <summary>The reply of a phone to the first thread of its inbox.</summary>
+		public static string[] Reply(string text) => new[] { "tap DDPS2_MainMenu_ReadPost", "tap ReplyButtonClicked", "type input " + text, "tap SendButtonClicked" };
+
+		/// <summary>The file that keeps a phone's preferences, for a test that sets up a phone used before.</summary>
+		public static string Preferences(string dataDir) => Path.Combine(dataDir, "shared_prefs", "com.welrelio.dokidokipostbox_preferences.json");
 	}
 }

@@ -97,7 +97,7 @@ namespace AndroidVersion
 
                 // Halving first guarantees the result never falls below the requested size on
                 // either side.
-                while ((halfHeight / inSampleSize) >= reqHeight || (halfWidth / inSampleSize) >= reqWidth)
+                while ((halfHeight / inSampleSize) >= reqHeight && (halfWidth / inSampleSize) >= reqWidth)
                     inSampleSize *= 2;
             }
 

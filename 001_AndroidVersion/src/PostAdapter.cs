@@ -50,7 +50,7 @@ namespace AndroidVersion
 		public int Refresh() {
 			var last = items[0];
 			items = DokiMessageCache.GetMessageList(messageNo);
-			return items.IndexOf(last);
+			return items.FindIndex(item => item.messageNo == last.messageNo);
 		}
 
 		public override int Count {

@@ -252,9 +252,10 @@ namespace AndroidX.SwipeRefreshLayout.Widget
 
 		public event EventHandler Refresh;
 
-		/// <summary>A pull: the spinner shows and Refresh is raised.</summary>
+		/// <summary>A pull: the spinner shows and Refresh is raised, while pulling is enabled.</summary>
 		internal void Pull()
 		{
+			if (!Enabled) return;
 			Refreshing = true;
 			Refresh?.Invoke(this, EventArgs.Empty);
 		}
