@@ -5,6 +5,8 @@ using System.IO;
 using System.Linq;
 using System.Net;
 using System.Net.Sockets;
+using System.Text;
+using System.Threading;
 
 namespace Tests
 {
@@ -46,6 +48,57 @@ namespace Tests
 		}
 	}
 
+	/// <summary>A phone that stays up while a test does other things: each command returns once its screen shows.</summary>
+	sealed class PhoneSession
+	{
+		readonly Process process;
+		readonly StringBuilder output = new StringBuilder();
+		int screens;
+
+		public PhoneSession(string dataDir, ServerProcess server)
+		{
+			process = Process.Start(PhoneProcess.Start(null, dataDir, server));
+			process.StandardError.ReadToEndAsync();
+			new Thread(() =>
+			{
+				string line;
+				while ((line = process.StandardOutput.ReadLine()) != null)
+				{
+					lock (output)
+					{
+						output.AppendLine(line);
+						if (line.StartsWith("== ") || line.StartsWith("! ")) screens++;
+						Monitor.PulseAll(output);
+					}
+				}
+			}) { IsBackground = true }.Start();
+			Wait(1);
+		}
+
+		void Wait(int count)
+		{
+			lock (output)
+			{
+				while (screens < count) Monitor.Wait(output);
+			}
+		}
+
+		public void Do(string command)
+		{
+			int next = screens + 1;
+			process.StandardInput.WriteLine(command);
+			Wait(next);
+		}
+
+		/// <summary>Quits the phone and returns its screens.</summary>
+		public string[] Quit()
+		{
+			process.StandardInput.Close();
+			process.WaitForExit(120000);
+			lock (output) return output.ToString().Split("== ").Skip(1).Select(s => "== " + s).ToArray();
+		}
+	}
+
 	/// <summary>A stand-in phone in its own process (one phone a process), driven by console commands.</summary>
 	static class PhoneProcess
 	{
@@ -56,6 +109,17 @@ namespace Tests
 
 		/// <summary>The same, on a phone set to a locale such as ko-KR.</summary>
 		public static string[] RunIn(string locale, string dataDir, ServerProcess server, params string[] commands)
+		{
+			using var process = Process.Start(Start(locale, dataDir, server));
+			var error = process.StandardError.ReadToEndAsync();
+			foreach (var command in commands) process.StandardInput.WriteLine(command);
+			process.StandardInput.Close();
+			var output = process.StandardOutput.ReadToEnd();
+			if (!process.WaitForExit(120000)) process.Kill();
+			return output.Split("== ").Skip(1).Select(s => "== " + s).Append(error.Result).ToArray();
+		}
+
+		public static ProcessStartInfo Start(string locale, string dataDir, ServerProcess server)
 		{
 			var args = new List<string> { Path.Combine(AppContext.BaseDirectory, "example.dll"), "--data", dataDir };
 			if (locale != null) args.AddRange(new[] { "--locale", locale });
@@ -71,13 +135,7 @@ namespace Tests
 				start.Environment["HTTP_PROXY"] = start.Environment["HTTPS_PROXY"] = "http://127.0.0.1:" + server.Port;
 				start.Environment["SSL_CERT_FILE"] = server.CaFile;
 			}
-			using var process = Process.Start(start);
-			var error = process.StandardError.ReadToEndAsync();
-			foreach (var command in commands) process.StandardInput.WriteLine(command);
-			process.StandardInput.Close();
-			var output = process.StandardOutput.ReadToEnd();
-			if (!process.WaitForExit(120000)) process.Kill();
-			return output.Split("== ").Skip(1).Select(s => "== " + s).Append(error.Result).ToArray();
+			return start;
 		}
 
 		/// <summary>The first start on a new phone, through the terms, captcha and gender screens to the main menu.</summary>

@@ -118,11 +118,12 @@ namespace Tests
 			Assert.DoesNotContain("photoView", replied[6]);
 			Assert.Contains("message: Your postcard was sent.", replied[11]);
 
-			var seen = Run(first, server, "tap DDPS2_MainMenu_ReadPost", "tap pictureView 6", "longtap photoView", "choose 0");
-			Assert.Contains("pictureView SizableImageView [bitmap 500x500]", seen[1]);
-			Assert.StartsWith("== PhotoActivity", seen[2]);
-			Assert.Contains("item 0: Save photo", seen[3]);
-			Assert.Contains("* toast: The photo was saved.", seen[4]);
+			// The row's picture loads lazily, in the background.
+			var seen = Run(first, server, "tap DDPS2_MainMenu_ReadPost", "wait 3", "tap pictureView 6", "longtap photoView", "choose 0");
+			Assert.Contains("pictureView SizableImageView [bitmap 500x500]", seen[2]);
+			Assert.StartsWith("== PhotoActivity", seen[3]);
+			Assert.Contains("item 0: Save photo", seen[4]);
+			Assert.Contains("* toast: The photo was saved.", seen[5]);
 			var saved = Image.Identify(Directory.GetFiles(Path.Combine(first, "Pictures")).Single());
 			Assert.True(saved.Height > saved.Width && saved.Width >= 650 && saved.Height < 3000, $"{saved.Width}x{saved.Height}");
 			Assert.Equal((ushort)1, saved.Metadata.ExifProfile.GetValue(ExifTag.Orientation).Value);

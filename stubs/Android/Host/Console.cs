@@ -95,7 +95,7 @@ namespace Phone
 					UiLoop.Invoke(() => Xamarin.Essentials.MediaPicker.Pick(words.Length > 1 ? line.Trim().Substring(5) : null));
 					break;
 				case "push":
-					Push(words.Skip(1).SelectMany(w => w.Split(' ')).Select(w => w.Split('=', 2)).Where(p => p.Length == 2).ToDictionary(p => p[0], p => p[1]));
+					Push(words.Skip(1).SelectMany(w => w.Split(' ')).ToList());
 					break;
 				case "wait":
 					System.Threading.Thread.Sleep(TimeSpan.FromSeconds(double.Parse(arg(1), CultureInfo.InvariantCulture)));
@@ -152,12 +152,20 @@ namespace Phone
 			list.DispatchTouchEvent(new MotionEvent(MotionEventActions.Up, to, 500));
 		}
 
-		/// <summary>A push, delivered to the app's [Service] FirebaseMessagingService off the UI thread, as Android does.</summary>
-		static void Push(Dictionary<string, string> data)
+		/// <summary>
+		/// A push of key=value data, or with the word token a new token, delivered to the app's [Service]
+		/// FirebaseMessagingService off the UI thread, as Android does.
+		/// </summary>
+		static void Push(List<string> words)
 		{
 			var type = Device.App.GetTypes().First(t => typeof(Firebase.Messaging.FirebaseMessagingService).IsAssignableFrom(t) && t.GetCustomAttribute<ServiceAttribute>() != null);
 			var service = (Firebase.Messaging.FirebaseMessagingService)Activator.CreateInstance(type);
-			System.Threading.Tasks.Task.Run(() => service.OnMessageReceived(new Firebase.Messaging.RemoteMessage(data))).Wait();
+			var data = words.Select(w => w.Split('=', 2)).Where(p => p.Length == 2).ToDictionary(p => p[0], p => p[1]);
+			System.Threading.Tasks.Task.Run(() =>
+			{
+				if (words.Contains("token")) service.OnNewToken(Firebase.Messaging.FirebaseMessaging.NewToken());
+				else service.OnMessageReceived(new Firebase.Messaging.RemoteMessage(data));
+			}).Wait();
 		}
 
 		public static string Print()

@@ -93,11 +93,12 @@ namespace Phone
 		/// <summary>Waits until nothing has been queued for the given quiet time, no request is on its way and no timer is due within a second.</summary>
 		public static void WaitIdle(int quietMillis = 500)
 		{
+			long start = DateTime.UtcNow.Ticks;
 			while (true)
 			{
 				Thread.Sleep(50);
 				FireTimers();
-				var since = new TimeSpan(DateTime.UtcNow.Ticks - Interlocked.Read(ref lastActivity));
+				var since = new TimeSpan(DateTime.UtcNow.Ticks - Math.Max(start, Interlocked.Read(ref lastActivity)));
 				bool timerDue;
 				lock (timers) timerDue = timers.Any(t => t.at < DateTime.UtcNow.AddSeconds(1));
 				if (queue.Count == 0 && Volatile.Read(ref running) == 0 && Volatile.Read(ref requests) == 0 && !timerDue && since.TotalMilliseconds >= quietMillis) return;

@@ -64,6 +64,12 @@ namespace Firebase.Messaging
 
 		internal static string Token => Device.Kept("fcm_token", () => Device.RandomHex(32));
 
+		internal static string NewToken()
+		{
+			System.IO.File.Delete(System.IO.Path.Combine(Device.Dir("device"), "fcm_token"));
+			return Token;
+		}
+
 		public Android.Gms.Tasks.Task GetToken() => new Android.Gms.Tasks.Task { IsSuccessful = true, Result = Token };
 	}
 
@@ -143,11 +149,12 @@ namespace Com.Ironsource.Mediationsdk
 
 		public static IronSourceBannerLayout CreateBanner(Activity activity, ISBannerSize size) => new IronSourceBannerLayout(activity);
 
-		public static void LoadBanner(IronSourceBannerLayout banner) => UiLoop.Post(() =>
+		/// <summary>The banner loads after five seconds, as a real one takes its time.</summary>
+		public static void LoadBanner(IronSourceBannerLayout banner) => UiLoop.PostDelayed(() =>
 		{
 			Device.Event("ad: banner loaded");
 			banner.LevelPlayBannerListener?.OnAdLoaded(new AdInfo());
-		});
+		}, 5000);
 
 		public static void DestroyBanner(IronSourceBannerLayout banner) { }
 
