@@ -38,7 +38,7 @@ namespace Tests
 			Device.Setup(typeof(DokiActivity).Assembly, dataDir);
 		}
 
-		static string Open(Type type, params (string key, string value)[] extras)
+		internal static string Open(Type type, params (string key, string value)[] extras)
 		{
 			UiLoop.Invoke(() =>
 			{
