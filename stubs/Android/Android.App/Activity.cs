@@ -42,8 +42,6 @@ namespace Android.App
 
 		public bool IsFinishing { get; internal set; }
 
-		public bool IsDestroyed => destroyed;
-
 		public bool IsTaskRoot => ActivityManager.Stack.FirstOrDefault() == this;
 
 		public ComponentName CallingActivity => caller == null || requestCode < 0 ? null : new ComponentName(caller.GetType());
@@ -168,12 +166,10 @@ namespace Android.App
 		public bool MainLauncher { get; set; }
 		public bool NoHistory { get; set; }
 		public bool Exported { get; set; }
-		public string Label { get; set; }
 		public string Theme { get; set; }
 		public string Name { get; set; }
 		public Content.PM.LaunchMode LaunchMode { get; set; }
 		public Content.PM.ScreenOrientation ScreenOrientation { get; set; }
-		public Content.PM.ConfigChanges ConfigurationChanges { get; set; }
 		public SoftInput WindowSoftInputMode { get; set; }
 	}
 
@@ -193,9 +189,6 @@ namespace Android.App
 		public string[] Categories { get; set; }
 		public string DataScheme { get; set; }
 		public string DataHost { get; set; }
-		public string DataPath { get; set; }
-		public string DataPathPrefix { get; set; }
-		public bool AutoVerify { get; set; }
 	}
 
 	/// <summary>The phone's activity manager: starts, resumes and finishes activities in Android's order.</summary>

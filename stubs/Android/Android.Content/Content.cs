@@ -18,8 +18,6 @@ namespace Android.Content
 		public const string NotificationService = "notification";
 		public const string ClipboardService = "clipboard";
 		public const string VibratorService = "vibrator";
-		public const string AudioService = "audio";
-		public const string ConnectivityService = "connectivity";
 
 		public virtual Context ApplicationContext => Android.App.Application.Context;
 
@@ -60,8 +58,6 @@ namespace Android.Content
 		public const string ActionMain = "android.intent.action.MAIN";
 		public const string ExtraText = "android.intent.extra.TEXT";
 		public const string ExtraStream = "android.intent.extra.STREAM";
-		public const string CategoryDefault = "android.intent.category.DEFAULT";
-		public const string CategoryBrowsable = "android.intent.category.BROWSABLE";
 
 		internal readonly Bundle extras = new Bundle();
 
@@ -89,11 +85,7 @@ namespace Android.Content
 
 		public ActivityFlags Flags { get; set; }
 
-		public Bundle Extras => extras;
-
 		public Intent SetData(Android.Net.Uri uri) { Data = uri; return this; }
-
-		public Intent SetAction(string action) { Action = action; return this; }
 
 		public Intent SetType(string type) { Type = type; return this; }
 
@@ -117,10 +109,6 @@ namespace Android.Content
 
 		public long GetLongExtra(string key, long defaultValue) => extras.GetLong(key, defaultValue);
 
-		public int GetIntExtra(string key, int defaultValue) => extras.GetInt(key, defaultValue);
-
-		public bool GetBooleanExtra(string key, bool defaultValue) => extras.GetBoolean(key, defaultValue);
-
 		public static Intent CreateChooser(Intent target, string title) => new Intent("android.intent.action.CHOOSER").PutExtra("android.intent.extra.INTENT", target).PutExtra("android.intent.extra.TITLE", title);
 
 		public override string ToString()
@@ -143,8 +131,6 @@ namespace Android.Content
 		public IntentFilter() { }
 
 		public IntentFilter(string action) { actions.Add(action); }
-
-		public void AddAction(string action) => actions.Add(action);
 
 		public bool HasAction(string action) => actions.Contains(action);
 	}
@@ -263,8 +249,6 @@ namespace Android.Content
 	{
 		internal static readonly ContentResolver Instance = new ContentResolver();
 
-		public Stream OpenInputStream(Android.Net.Uri uri) => File.OpenRead(uri.LocalPath);
-
 		public Android.Net.Uri Insert(Android.Net.Uri table, ContentValues values)
 		{
 			var name = values.Get("_display_name") ?? ("IMG_" + DateTime.Now.Ticks + ".jpg");
@@ -317,6 +301,4 @@ namespace Android.Content.PM
 	public enum LaunchMode { Multiple = 0, SingleTop = 1, SingleTask = 2, SingleInstance = 3 }
 
 	public enum ScreenOrientation { Unspecified = -1, Landscape = 0, Portrait = 1 }
-
-	public enum ConfigChanges { Orientation = 0x80, ScreenSize = 0x400 }
 }

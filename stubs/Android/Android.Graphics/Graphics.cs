@@ -136,12 +136,9 @@ namespace Android.Graphics
 		public Canvas(Bitmap bitmap) { }
 	}
 
+	/// <summary>Colours are not drawn.</summary>
 	public struct Color
 	{
-		int argb;
-
-		public static Color Rgb(int red, int green, int blue) => new Color { argb = unchecked((int)0xFF000000) | red << 16 | green << 8 | blue };
-
-		public int ToArgb() => argb;
+		public static Color Rgb(int red, int green, int blue) => new Color();
 	}
 }

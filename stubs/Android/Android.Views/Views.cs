@@ -84,10 +84,6 @@ namespace Android.Views
 
 		public bool Selected { get; set; }
 
-		public bool Focusable { get; set; }
-
-		public float Alpha { get; set; } = 1;
-
 		public ViewGroup Parent { get; internal set; }
 
 		public ViewGroup.LayoutParams LayoutParameters { get; set; }
@@ -131,8 +127,6 @@ namespace Android.Views
 		{
 			bool OnLongClick(View v);
 		}
-
-		public void SetOnClickListener(IOnClickListener listener) => Click += (s, e) => listener.OnClick(this);
 
 		public void SetOnLongClickListener(IOnLongClickListener listener) => LongClick += (s, e) => e.Handled = listener.OnLongClick(this);
 
@@ -189,21 +183,7 @@ namespace Android.Views
 
 		public bool RequestFocus() => true;
 
-		public void ClearFocus() { }
-
-		public void Invalidate() { }
-
-		public void RequestLayout() { }
-
-		public void SetBackgroundResource(int resId) { }
-
-		public void SetBackgroundColor(Color color) { }
-
 		public void StartAnimation(Animations.Animation animation) => animation.Run(this);
-
-		public void ClearAnimation() { }
-
-		public void Measure(int widthMeasureSpec, int heightMeasureSpec) => OnMeasure(widthMeasureSpec, heightMeasureSpec);
 
 		protected virtual void OnMeasure(int widthMeasureSpec, int heightMeasureSpec) => SetMeasuredDimension(MeasureSpec.GetSize(widthMeasureSpec), MeasureSpec.GetSize(heightMeasureSpec));
 
@@ -228,12 +208,8 @@ namespace Android.Views
 		public static class MeasureSpec
 		{
 			public static int GetSize(int spec) => spec & 0x3fffffff;
-
-			public static int MakeMeasureSpec(int size, MeasureSpecMode mode) => (size & 0x3fffffff) | (int)mode;
 		}
 	}
-
-	public enum MeasureSpecMode { Unspecified = 0, Exactly = 0x40000000, AtMost = unchecked((int)0x80000000) }
 
 	public class IBinder : Java.Lang.Object { }
 
@@ -332,8 +308,6 @@ namespace Android.Views
 		public void SetStatusBarColor(Color color) { }
 
 		public void SetBackgroundDrawableResource(int resId) { }
-
-		public void SetSoftInputMode(SoftInput mode) { }
 	}
 
 	public interface IWindowManager

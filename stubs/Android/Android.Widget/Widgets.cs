@@ -17,8 +17,6 @@ namespace Android.Widget
 
 	public enum ScrollState { Idle = 0, TouchScroll = 1, Fling = 2 }
 
-	public enum ChoiceMode { None = 0, Single = 1 }
-
 	public class TextView : View
 	{
 		string text = "";
@@ -39,15 +37,7 @@ namespace Android.Widget
 
 		public Android.Text.Util.MatchOptions AutoLinkMask { get; set; }
 
-		public GravityFlags Gravity { get; set; }
-
-		public float TextSize { get; set; }
-
-		public void SetText(int resId) => Text = Device.StringResource(resId);
-
 		public void Append(string more) => Text += more;
-
-		public void SetTextColor(Color color) { }
 	}
 
 	public class EditText : TextView
@@ -91,16 +81,11 @@ namespace Android.Widget
 			Shows = bitmap == null ? null : $"bitmap {bitmap.Width}x{bitmap.Height}";
 		}
 
-
 		public void SetImageDrawable(Android.Graphics.Drawables.Drawable drawable)
 		{
 			Drawable = drawable;
 			Shows = null;
 		}
-
-		public void SetScaleType(ScaleType scaleType) { }
-
-		public enum ScaleType { FitCenter, CenterCrop, CenterInside, Matrix }
 	}
 
 	public class ImageButton : ImageView
@@ -287,10 +272,6 @@ namespace Android.Widget
 		}
 
 		public void SetSelection(int position) { }
-
-		public void SmoothScrollToPosition(int position) { }
-
-		public void SetSelectionFromTop(int position, int y) { }
 
 		void PostLayout()
 		{

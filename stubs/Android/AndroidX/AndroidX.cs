@@ -64,8 +64,6 @@ namespace AndroidX.Fragment.App
 
 		public Bundle Arguments { get; set; }
 
-		public bool IsAdded => Activity != null;
-
 		public virtual View OnCreateView(LayoutInflater inflater, ViewGroup container, Bundle savedInstanceState) => null;
 
 		public virtual void OnViewCreated(View view, Bundle savedInstanceState) { }

@@ -200,7 +200,7 @@ namespace Phone
 				else if (t.Hint != null) parts.Add("hint \"" + t.Hint + "\"");
 			}
 			if (view is ImageView i && i.Shows != null) parts.Add("[" + i.Shows + "]");
-			if (view.Tag != null && !(view.Tag is Java.Lang.String && view.onClickName == null && !(view.Tag.ToString().Length < 40))) parts.Add("tag " + view.Tag);
+			if (view.Tag != null) parts.Add("tag " + view.Tag);
 			if (view.onClickName != null && view.onClickName != "SafeButtonClick") parts.Add("onClick " + view.onClickName);
 			if (view is WebView web)
 			{

@@ -34,8 +34,6 @@ namespace Java.IO
 
 		public bool Exists() => System.IO.File.Exists(AbsolutePath) || System.IO.Directory.Exists(AbsolutePath);
 
-		public bool Mkdirs() => System.IO.Directory.CreateDirectory(AbsolutePath).Exists;
-
 		public override string ToString() => AbsolutePath;
 	}
 }
