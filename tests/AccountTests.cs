@@ -33,7 +33,7 @@ namespace Tests
 			using var server = new ServerProcess(Names);
 			var linked = NewDataDir();
 			Run(linked, server, SignUpFemale.Then("tap DDPS2_Setting", "item 18", "choose 1"));
-			Run(NewDataDir(), server, SignUp.Then("tap DDPS2_MainMenu_SendWorld", "type input Waiting for you", "tap SendButtonClicked"));
+			Run(NewDataDir(), server, SignUp.Then(Write("Waiting for you")));
 			var restored = Run(NewDataDir(), server, Login.Then("choose 1", "tap DDPS2_Setting", "back", "tap DDPS2_MainMenu_ReadPost"));
 			Assert.StartsWith("== MainActivity", restored[6]);
 			Assert.Contains("DDPS2_SubText TextView \"Lee Goo\"", restored[7]);
@@ -48,7 +48,7 @@ namespace Tests
 			using var server = new ServerProcess(("SERVER_REPORTS_TO_BAN", "1"), ("SERVER_FACEBOOK_NAME", "Kim Face"));
 			var reader = NewDataDir();
 			Run(reader, server, SignUpFemale);
-			Run(NewDataDir(), server, SignUp.Then("tap DDPS2_Setting", "item 18", "choose 0", "back", "tap DDPS2_MainMenu_SendWorld", "type input Report me please", "tap SendButtonClicked"));
+			Run(NewDataDir(), server, SignUp.Then("tap DDPS2_Setting", "item 18", "choose 0", "back", Write("Report me please")));
 			Run(reader, server, "tap DDPS2_MainMenu_ReadPost", "tap ReportButtonClicked", "press positive");
 			Assert.Contains("message: This account was banned for reports from other users.", Run(NewDataDir(), server, Login.Then("choose 0"))[6]);
 		}

@@ -143,7 +143,14 @@ namespace Tests
 
 		public static readonly string[] SignUpFemale = { "press positive", "tap DDPS2_AgreeButton", "link 0", "tap FemaleClicked", "tap DDPS2_Start" };
 
-		public static string[] Then(this string[] first, params string[] more) => first.Concat(more).ToArray();
+		/// <summary>Commands after commands: each of MORE is one command or a list of them.</summary>
+		public static string[] Then(this string[] first, params object[] more) => first.Concat(more.SelectMany(m => m as string[] ?? new[] { (string)m })).ToArray();
+
+		/// <summary>A postcard to the world, from the main menu.</summary>
+		public static string[] Write(string text) => new[] { "tap DDPS2_MainMenu_SendWorld", "type input " + text, "tap SendButtonClicked" };
+
+		/// <summary>A postcard to the world's women readers, from the main menu.</summary>
+		public static string[] WriteToWomen(string text) => new[] { "tap DDPS2_MainMenu_SendWorld", "type input " + text, "tap ToFemaleButtonClicked", "tap SendButtonClicked" };
 
 		/// <summary>The reply of a phone to the first thread of its inbox.</summary>
 		public static string[] Reply(string text) => new[] { "tap DDPS2_MainMenu_ReadPost", "tap ReplyButtonClicked", "type input " + text, "tap SendButtonClicked" };

@@ -20,7 +20,7 @@ namespace Tests
 			string reader = NewDataDir(), writer = NewDataDir(), other = NewDataDir();
 			Run(reader, server, SignUpFemale);
 			Run(other, server, SignUp);
-			var screens = Run(writer, server, SignUp.Then("tap DDPS2_MainMenu_SendWorld", "type input Hi", "tap SendButtonClicked", "press positive",
+			var screens = Run(writer, server, SignUp.Then(Write("Hi"), "press positive",
 				"type input Only for women readers", "tap ToFemaleButtonClicked", "tap SendButtonClicked", "press positive",
 				"tap DDPS2_MainMenu_SendLocal", "type input A draft to keep", "back", "tap DDPS2_MainMenu_SendWorld"));
 			Assert.Contains("message: Please write a little more.", screens[8]);
@@ -36,8 +36,8 @@ namespace Tests
 		{
 			using var server = new ServerProcess(("SERVER_CAPTCHA_AFTER", "1"));
 			Run(NewDataDir(), server, SignUpFemale);
-			var screens = Run(NewDataDir(), server, SignUp.Then("tap DDPS2_MainMenu_SendWorld", "type input The first postcard", "tap SendButtonClicked", "press positive",
-				"tap DDPS2_MainMenu_SendWorld", "type input One more postcard", "tap SendButtonClicked", "link 0", "tap SendButtonClicked"));
+			var screens = Run(NewDataDir(), server, SignUp.Then(Write("The first postcard"), "press positive",
+				Write("One more postcard"), "link 0", "tap SendButtonClicked"));
 			Assert.StartsWith("== CaptchaActivity", screens[12]);
 			Assert.StartsWith("== WriteActivity", screens[13]);
 			Assert.Contains("message: Your postcard was sent.", screens[14]);
@@ -49,7 +49,7 @@ namespace Tests
 			using var server = new ServerProcess();
 			Run(NewDataDir(), server, SignUpFemale);
 			var writer = NewDataDir();
-			string[] send = { "tap DDPS2_MainMenu_SendWorld", "type input A postcard to pay for", "tap SendButtonClicked", "press positive" };
+			var send = Write("A postcard to pay for").Then("press positive");
 			Assert.DoesNotContain("interstitial", string.Join("", Run(writer, server, SignUp.Then(send))));
 			var prefs = JsonNode.Parse(File.ReadAllText(Preferences(writer)));
 			prefs["DokiKeyNames.AdCounter2"] = "3";
@@ -65,8 +65,8 @@ namespace Tests
 			using var server = new ServerProcess();
 			var reader = NewDataDir();
 			RunIn("en-US", reader, server, SignUpFemale);
-			RunIn("ko-KR", NewDataDir(), server, SignUp.Then("tap DDPS2_MainMenu_SendWorld", "type input 첫 번째 엽서입니다", "tap ToFemaleButtonClicked", "tap SendButtonClicked"));
-			RunIn("en-US", NewDataDir(), server, SignUp.Then("tap DDPS2_MainMenu_SendWorld", "type input The second postcard", "tap ToFemaleButtonClicked", "tap SendButtonClicked"));
+			RunIn("ko-KR", NewDataDir(), server, SignUp.Then(WriteToWomen("첫 번째 엽서입니다")));
+			RunIn("en-US", NewDataDir(), server, SignUp.Then(WriteToWomen("The second postcard")));
 			var screens = RunIn("en-US", reader, server, "tap DDPS2_MainMenu_ReadPost", "tap NextPageButtonClicked", "tap PrevPageButtonClicked", "swipe left", "swipe right", "tap NextPageButtonClicked", "tap PageButtonClicked");
 			Assert.Contains("flagView ImageView [flag_ko_kr]", screens[1]);
 			Assert.Contains("genderView ImageView [icon_male]", screens[1]);
@@ -88,7 +88,7 @@ namespace Tests
 			using var server = new ServerProcess();
 			var reader = NewDataDir();
 			Run(reader, server, SignUpFemale);
-			Run(NewDataDir(), server, SignUp.Then("tap DDPS2_MainMenu_SendWorld", "type input Write back to me", "tap SendButtonClicked"));
+			Run(NewDataDir(), server, SignUp.Then(Write("Write back to me")));
 			var screens = Run(reader, server, "tap DDPS2_MainMenu_ReadPost", "tap ReplyButtonClicked", "tap SendButtonClicked", "press positive", "tap DDPS2_PhotoButton");
 			Assert.Contains("message: Please write something.", screens[3]);
 			Assert.Contains("message: You can send a photo once a conversation has 6 postcards.", screens[5]);
@@ -100,7 +100,7 @@ namespace Tests
 			using var server = new ServerProcess(("SERVER_CAPTCHA_AFTER", "20"));
 			string first = NewDataDir(), second = NewDataDir();
 			Run(first, server, SignUpFemale);
-			Run(second, server, SignUp.Then("tap DDPS2_MainMenu_SendWorld", "type input Message 1", "tap SendButtonClicked"));
+			Run(second, server, SignUp.Then(Write("Message 1")));
 			for (int n = 2; n <= 6; n++) Run(n % 2 == 0 ? first : second, server, Reply("Message " + n));
 
 			var photo = Path.Combine(NewDataDir(), "camera.jpg");
@@ -142,7 +142,7 @@ namespace Tests
 			using var server = new ServerProcess();
 			var reader = NewDataDir();
 			RunIn("en-US", reader, server, SignUpFemale);
-			Run(NewDataDir(), server, SignUp.Then("tap DDPS2_MainMenu_SendWorld", "type input Copy me if you can", "tap SendButtonClicked"));
+			Run(NewDataDir(), server, SignUp.Then(Write("Copy me if you can")));
 			var screens = RunIn("en-US", reader, server, "tap DDPS2_MainMenu_ReadPost", "tap SBC_CopyButtonClicked 0", "tap SBC_ShareButtonClicked 0", "tap SBC_TranslateButtonClicked 0", "wait 2", "tap SBC_TranslateButtonClicked 0");
 			Assert.Contains("* clipboard: Copy me if you can", screens[2]);
 			Assert.Contains("* toast: Copied to the clipboard.", screens[2]);
@@ -157,8 +157,8 @@ namespace Tests
 			using var server = new ServerProcess(("SERVER_REPORTS_TO_BAN", "1"));
 			string reader = NewDataDir(), writer = NewDataDir();
 			Run(reader, server, SignUpFemale);
-			Run(writer, server, SignUp.Then("tap DDPS2_MainMenu_SendWorld", "type input Delete me", "tap SendButtonClicked", "press positive",
-				"tap DDPS2_MainMenu_SendWorld", "type input Report me", "tap SendButtonClicked", "press positive"));
+			Run(writer, server, SignUp.Then(Write("Delete me"), "press positive",
+				Write("Report me"), "press positive"));
 			var screens = Run(reader, server, "tap DDPS2_MainMenu_ReadPost", "tap DeleteButtonClicked", "press positive", "tap ReportButtonClicked", "press positive");
 			Assert.Contains("message: Delete this postcard?", screens[2]);
 			Assert.Contains("* sound: delete", screens[3]);

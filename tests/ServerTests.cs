@@ -49,7 +49,7 @@ namespace Tests
 			using var server = new ServerProcess();
 			string writer = PhoneProcess.NewDataDir(), reader = PhoneProcess.NewDataDir();
 			PhoneProcess.Run(reader, server, PhoneProcess.SignUp);
-			var sent = PhoneProcess.Run(writer, server, PhoneProcess.SignUp.Concat(new[] { "tap DDPS2_MainMenu_SendWorld", "type input Hello from the writer", "tap SendButtonClicked" }).ToArray());
+			var sent = PhoneProcess.Run(writer, server, PhoneProcess.SignUp.Then(PhoneProcess.Write("Hello from the writer")));
 			Assert.Contains("message: Your postcard was sent.", sent[^2]);
 			var read = PhoneProcess.Run(reader, server, "tap DDPS2_MainMenu_ReadPost", "tap ReplyButtonClicked", "type input Hello back", "tap SendButtonClicked", "press positive");
 			Assert.Contains("contentView TextView \"Hello from the writer\"", read[1]);

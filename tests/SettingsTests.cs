@@ -82,7 +82,7 @@ namespace Tests
 			using var server = new ServerProcess();
 			var reader = NewDataDir();
 			Run(reader, server, SignUpFemale);
-			Run(NewDataDir(), server, SignUp.Then("tap DDPS2_MainMenu_SendWorld", "type input What time is it?", "tap SendButtonClicked"));
+			Run(NewDataDir(), server, SignUp.Then(Write("What time is it?")));
 			var screens = Run(reader, server, Settings, "item 12", "back", "tap DDPS2_MainMenu_ReadPost");
 			Assert.Contains("DDPS2_SubText TextView \"5 min ago\"", screens[1]);
 			Assert.Matches("DDPS2_SubText TextView \"\\d{4}/\\d\\d/\\d\\d \\d\\d:\\d\\d\"", screens[2]);
@@ -96,7 +96,7 @@ namespace Tests
 			using var server = new ServerProcess();
 			var reader = NewDataDir();
 			Run(reader, server, SignUpFemale);
-			Run(NewDataDir(), server, SignUp.Then("tap DDPS2_MainMenu_SendWorld", "type input Cache me", "tap SendButtonClicked"));
+			Run(NewDataDir(), server, SignUp.Then(Write("Cache me")));
 			Run(reader, server, "tap DDPS2_MainMenu_ReadPost");
 			var messages = Path.Combine(reader, "files", "MessagePool");
 			Assert.NotEmpty(Directory.GetFiles(messages));
@@ -140,10 +140,10 @@ namespace Tests
 			var reader = NewDataDir();
 			Run(reader, server, SignUpFemale);
 			var phone = new PhoneSession(reader, server);
-			Run(NewDataDir(), server, SignUp.Then("tap DDPS2_MainMenu_SendWorld", "type input You have mail", "tap SendButtonClicked"));
+			Run(NewDataDir(), server, SignUp.Then(Write("You have mail")));
 			phone.Do("push");
 			phone.Do("tap DDPS2_MainMenu_ReadPost");
-			Run(NewDataDir(), server, SignUp.Then("tap DDPS2_MainMenu_SendWorld", "type input More mail", "tap ToFemaleButtonClicked", "tap SendButtonClicked"));
+			Run(NewDataDir(), server, SignUp.Then(WriteToWomen("More mail")));
 			phone.Do("tap DeleteButtonClicked");
 			phone.Do("press positive");
 			phone.Do("push");

@@ -73,7 +73,7 @@ namespace Tests
 			using var server = new ServerProcess();
 			string reader = PhoneProcess.NewDataDir();
 			Assert.DoesNotContain("DDPS2_Text3", PhoneProcess.Run(reader, server, PhoneProcess.SignUp)[^2]);
-			PhoneProcess.Run(PhoneProcess.NewDataDir(), server, PhoneProcess.SignUp.Concat(new[] { "tap DDPS2_MainMenu_SendWorld", "type input A postcard for the badge", "tap SendButtonClicked" }).ToArray());
+			PhoneProcess.Run(PhoneProcess.NewDataDir(), server, PhoneProcess.SignUp.Then(PhoneProcess.Write("A postcard for the badge")));
 			Assert.Contains("DDPS2_Text3 TextView \"1\"", PhoneProcess.Run(reader, server)[0]);
 		}
 
