@@ -25,6 +25,7 @@ namespace Tests
 			Assert.Contains("message: Another account is linked already. Link this one instead?", screens[10]);
 			Assert.Contains("* browser: https://accounts.google.com/o/oauth2/v2/auth?", screens[11]);
 			Assert.Contains("DDPS2_SubText TextView \"Lee Goo\"", screens[11]);
+			Assert.Contains("message: No account is linked to that login.", Run(NewDataDir(), server, Login.Then("choose 0"))[6]);
 		}
 
 		[Fact]
@@ -65,13 +66,13 @@ namespace Tests
 		public class OAuthTests
 		{
 			[Fact]
-			public void TheOAuthScreenReturnsTheFirstUrlThatContainsTheCallback()
+			public void TheOAuthScreenReturnsTheFirstNavigationThatContainsTheCallback()
 			{
 				ActivityTests.Open(typeof(OAuthCaller));
 				UiLoop.Invoke(() =>
 				{
 					var intent = new Intent(Application.Context, typeof(OAuthActivity));
-					intent.PutExtra("url", "https://accounts.example/auth?redirect_uri=app%3A%2Fcallback");
+					intent.PutExtra("url", "https://accounts.example/auth?redirect_uri=app:/callback");
 					intent.PutExtra("callback", "app:/callback");
 					ActivityManager.Top.StartActivityForResult(intent, 7);
 				});

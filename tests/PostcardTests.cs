@@ -128,6 +128,8 @@ namespace Tests
 			Assert.True(saved.Height > saved.Width && saved.Width >= 650 && saved.Height < 3000, $"{saved.Width}x{saved.Height}");
 			Assert.Equal((ushort)1, saved.Metadata.ExifProfile.GetValue(ExifTag.Orientation).Value);
 			Assert.Equal("Stand-in camera", saved.Metadata.ExifProfile.GetValue(ExifTag.Model).Value);
+			Assert.Equal((uint)saved.Width, (uint)saved.Metadata.ExifProfile.GetValue(ExifTag.ImageWidth).Value);
+			Assert.Equal((uint)saved.Height, (uint)saved.Metadata.ExifProfile.GetValue(ExifTag.ImageLength).Value);
 
 			for (int n = 8; n <= 12; n++) Run(n % 2 == 0 ? first : second, server, Reply("Message " + n));
 			var pulled = Run(second, server, "tap DDPS2_Setting", "item 13", "press positive", "back", "tap DDPS2_MainMenu_ReadPost", "pull");
@@ -142,13 +144,13 @@ namespace Tests
 			using var server = new ServerProcess();
 			var reader = NewDataDir();
 			RunIn("en-US", reader, server, SignUpFemale);
-			Run(NewDataDir(), server, SignUp.Then(Write("Copy me if you can")));
+			Run(NewDataDir(), server, SignUp.Then(Write("Salt & pepper <3")));
 			var screens = RunIn("en-US", reader, server, "tap DDPS2_MainMenu_ReadPost", "tap SBC_CopyButtonClicked 0", "tap SBC_ShareButtonClicked 0", "tap SBC_TranslateButtonClicked 0", "wait 2", "tap SBC_TranslateButtonClicked 0");
-			Assert.Contains("* clipboard: Copy me if you can", screens[2]);
+			Assert.Contains("* clipboard: Salt & pepper <3", screens[2]);
 			Assert.Contains("* toast: Copied to the clipboard.", screens[2]);
 			Assert.Contains("* share sheet: android.intent.action.CHOOSER android.intent.extra.INTENT={android.intent.action.SEND image/", screens[3]);
-			Assert.Contains("contentView TextView \"[en] Copy me if you can\"", screens[5]);
-			Assert.Contains("contentView TextView \"Copy me if you can\"", screens[6]);
+			Assert.Contains("contentView TextView \"[en] Salt & pepper <3\"", screens[5]);
+			Assert.Contains("contentView TextView \"Salt & pepper <3\"", screens[6]);
 		}
 
 		[Fact]
@@ -166,6 +168,13 @@ namespace Tests
 			Assert.Contains("message: Report this postcard?", screens[4]);
 			Assert.Contains("DDPS2_EmptyText", screens[5]);
 			Assert.Contains("message: Your account was banned for reports from other users.", Run(writer, server)[0]);
+
+			// The banned writer's phone loses its app data and signs up again: the ban shows, and it stays
+			Directory.Delete(Path.Combine(writer, "shared_prefs"), true);
+			Directory.Delete(Path.Combine(writer, "files"), true);
+			var again = Run(writer, server, SignUp.Then("press positive"));
+			Assert.Contains("message: This account was banned for reports from other users.", again[5]);
+			Assert.StartsWith("== NewOrLoginActivity", again[6]);
 		}
 	}
 }

@@ -257,20 +257,9 @@ namespace AndroidVersion
             if (oldExif.GetAttribute(ExifInterface.TagGpsLongitudeRef) != null)
                 newExif.SetAttribute(ExifInterface.TagGpsLongitudeRef, oldExif.GetAttribute(ExifInterface.TagGpsLongitudeRef));
 
-            /* image length and width */
-            var orientation = oldExif.GetAttributeInt(ExifInterface.TagOrientation, (int)Orientation.Normal);
-            // Orientation values 5 to 8 swap the axes, so the stored length and width are swapped
-            // to match that case.
-            if (orientation >= (int)Orientation.Transpose && orientation <= (int)Orientation.Rotate270)
-            {
-                newExif.SetAttribute(ExifInterface.TagImageLength, width.ToString());
-                newExif.SetAttribute(ExifInterface.TagImageWidth, height.ToString());
-            }
-            else
-            {
-                newExif.SetAttribute(ExifInterface.TagImageLength, height.ToString());
-                newExif.SetAttribute(ExifInterface.TagImageWidth, width.ToString());
-            }
+            /* image length and width: the size of the already rotated pixels */
+            newExif.SetAttribute(ExifInterface.TagImageLength, height.ToString());
+            newExif.SetAttribute(ExifInterface.TagImageWidth, width.ToString());
 
             if (oldExif.GetAttribute(ExifInterface.TagMake) != null)
                 newExif.SetAttribute(ExifInterface.TagMake, oldExif.GetAttribute(ExifInterface.TagMake));

@@ -39,7 +39,7 @@ namespace PCLDoki
             var nodes = doc.DocumentNode.SelectSingleNode("//div[@class='result-container']");
             if (nodes != null)
             {
-                return nodes.InnerText;
+                return HtmlEntity.DeEntitize(nodes.InnerText);
             }
             return string.Empty;
         }

@@ -91,7 +91,8 @@ namespace Server
 
 		static object Result(bool ok) => new { ResultCode = ok ? 0 : 1 };
 
-		static object Login(User u) => new { AccessToken = u?.Token, Banned = u?.Banned ?? false };
+		// A banned user gets no token, only the ban
+		static object Login(User u) => new { AccessToken = u is { Banned: false } ? u.Token : null, Banned = u?.Banned ?? false };
 
 		// Someone who wrote or received a message of the thread
 		static bool Reads(User u, Msg m) => msgs.Values.Any(x => x.Root == m.Root && (x.Writer == u.No || x.To == u.No));
@@ -343,6 +344,8 @@ namespace Server
 			string id = OpenId(q);
 			if (u != null && id != null)
 			{
+				// The new account replaces the one linked before
+				foreach (var old in openIds.Where(p => p.Value == u.No).ToList()) openIds.Remove(old.Key);
 				openIds[id] = u.No;
 			}
 			return Result(u != null && id != null);

@@ -1,5 +1,6 @@
 // Stand-in for Android's WebView: pages are fetched through the phone's proxy settings and kept as HTML with their
-// links; the client is asked before each navigation; only the outerHTML dump script runs.
+// links; the client is asked before each navigation that follows (a link, a redirect), not for the app's own
+// LoadUrl; only the outerHTML dump script runs.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -129,7 +130,7 @@ namespace Android.Webkit
 				return;
 			}
 			if (url.StartsWith("javascript:")) return;
-			Navigate(url);
+			Load(url);
 		}
 
 		/// <summary>Follows a link of the shown page, as a tap on it does.</summary>
@@ -138,9 +139,14 @@ namespace Android.Webkit
 		/// <summary>A link as the page gives it when absolute (a custom scheme stays exactly as written), else resolved against the page.</summary>
 		internal static string Resolve(string page, string link) => Uri.TryCreate(link, UriKind.Absolute, out _) ? link : new Uri(new Uri(page), link).ToString();
 
-		void Navigate(string url)
+		/// <summary>A navigation that the page or the user starts: the client may take it first.</summary>
+		internal void Navigate(string url)
 		{
-			if (client.ShouldOverrideUrlLoading(this, new Request { Url = Android.Net.Uri.Parse(url) })) return;
+			if (!client.ShouldOverrideUrlLoading(this, new Request { Url = Android.Net.Uri.Parse(url) })) Load(url);
+		}
+
+		void Load(string url)
+		{
 			loading.Cancel();
 			loading = new CancellationTokenSource();
 			var token = loading.Token;

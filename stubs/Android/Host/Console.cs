@@ -83,7 +83,7 @@ namespace Phone
 					UiLoop.Invoke(() => Top.OnKeyDown(Keycode.Menu, new KeyEvent(KeyEventActions.Down, Keycode.Menu)));
 					break;
 				case "web":
-					UiLoop.Invoke(() => Views().OfType<WebView>().First().LoadUrl(arg(1)));
+					UiLoop.Invoke(() => Views().OfType<WebView>().First().Navigate(arg(1)));
 					break;
 				case "link":
 					UiLoop.Invoke(() => Views().OfType<WebView>().First().FollowLink(int.Parse(arg(1))));
