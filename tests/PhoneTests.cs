@@ -21,6 +21,7 @@ namespace Tests
 			Assert.StartsWith("== LoadingActivity", screens[0]);
 			Assert.Contains("message: Cannot connect to the server.", screens[0]);
 			Assert.StartsWith("== (app closed)", screens[1]);
+			Assert.Contains("102: System.Net.Http.HttpRequestException", screens[^1]);
 		}
 	}
 

@@ -7,10 +7,8 @@ namespace Melvibex.PCLController
 			real = concrete;
 		}
 
-		/// <summary>
-		/// Currently discards all output; the platform logger is stored but not called.
-		/// </summary>
 		public static void WriteLog(this string text, params object[] args) {
+			real?.WriteLog (args.Length == 0 ? text : string.Format (text, args));
 		}
 
 		public static void WriteObject(string nameOfTarget, object target) {
