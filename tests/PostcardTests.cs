@@ -111,12 +111,20 @@ namespace Tests
 				image.Metadata.ExifProfile.SetValue(ExifTag.Model, "Stand-in camera");
 				image.SaveAsJpeg(photo);
 			}
-			var replied = Run(second, server, "tap DDPS2_MainMenu_ReadPost", "tap ReplyButtonClicked", "tap DDPS2_PhotoButton", "choose 1", "pick " + photo,
-				"tap XButtonClicked", "tap DDPS2_PhotoButton", "choose 1", "pick " + photo, "type input Message 7 with a photo", "tap SendButtonClicked");
+			var notAPicture = Path.Combine(NewDataDir(), "broken.jpg");
+			File.WriteAllText(notAPicture, "not a picture");
+			var pickPhoto = new[] { "tap DDPS2_PhotoButton", "choose 1", "pick " + photo };
+			var replied = Run(second, server, new[] { "tap DDPS2_MainMenu_ReadPost", "tap ReplyButtonClicked" }.Then(pickPhoto,
+				"tap XButtonClicked", pickPhoto, "tap DDPS2_PhotoButton", "choose 1", "pick " + notAPicture, "press positive",
+				pickPhoto, "type input Message 7 with a photo", "tap SendButtonClicked"));
 			Assert.Contains("item 1: Choose from gallery", replied[3]);
 			Assert.Contains("photoView ImageView [bitmap", replied[5]);
 			Assert.DoesNotContain("photoView", replied[6]);
-			Assert.Contains("message: Your postcard was sent.", replied[11]);
+			// A picture that fails takes the earlier photo off the screen too: it would not be sent.
+			Assert.Contains("photoView ImageView [bitmap", replied[9]);
+			Assert.Contains("message: The picture could not be loaded.", replied[12]);
+			Assert.DoesNotContain("photoView", replied[12]);
+			Assert.Contains("message: Your postcard was sent.", replied[18]);
 
 			// The row's picture loads lazily, in the background.
 			var seen = Run(first, server, "tap DDPS2_MainMenu_ReadPost", "wait 3", "tap pictureView 6", "longtap photoView", "choose 0");

@@ -101,7 +101,7 @@ namespace Tests
 			var messages = Path.Combine(reader, "files", "MessagePool");
 			Assert.NotEmpty(Directory.GetFiles(messages));
 			var screens = Run(reader, server, Settings, "item 13", "press positive");
-			Assert.Contains("message: This cannot be undone. Are you sure?", screens[2]);
+			Assert.Contains("message: Clear the postcards and pictures kept on this phone?", screens[2]);
 			Assert.Empty(Directory.GetFiles(messages));
 		}
 

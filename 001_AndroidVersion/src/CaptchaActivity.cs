@@ -36,6 +36,9 @@ namespace AndroidVersion
 
         public async void Gotcha(string responseToken)
         {
+            if (!locker.TryEnter())
+                return;
+
             bool result = await PCLDoki.DokiController.CheckCaptcha(this, responseToken);
 
             if (result)

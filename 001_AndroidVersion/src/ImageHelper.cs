@@ -421,7 +421,7 @@ namespace AndroidVersion
                     }
                     if (IsDecodableImage(tempFilePath))
                     {
-                        File.Move(tempFilePath, localPath);
+                        File.Move(tempFilePath, localPath, true);
                         success = true;
                     }
                 }

@@ -94,6 +94,10 @@ namespace AndroidVersion
                     }
 				}
             }
+            else if (e.Action == MotionEventActions.Cancel)
+            {
+                swipeDown = false;
+            }
             return false;
 		}
 

@@ -100,7 +100,7 @@ namespace AndroidVersion
         /// </summary>
         private async void ClearCache()
         {
-            if (await IPCLControllerHelper.ShowLocalizedMessageBox(controller, "DDPS2_Option_AccountDeleteReConfirm", DialogButtons.YesNo) == DialogResult.Yes)
+            if (await IPCLControllerHelper.ShowLocalizedMessageBox(controller, "DDPS2_Option_ClearCacheConfirm", DialogButtons.YesNo) == DialogResult.Yes)
             {
                 controller.ShowWaiting();
                 await System.Threading.Tasks.Task.Run(() =>

@@ -142,7 +142,7 @@ namespace AndroidVersion
                     var contentResolver = ContentResolver;
                     var contentValues = new ContentValues();
                     contentValues.Put(MediaStore.IMediaColumns.DisplayName, filename);
-                    contentValues.Put(MediaStore.IMediaColumns.MimeType, "image/jpg");
+                    contentValues.Put(MediaStore.IMediaColumns.MimeType, "image/jpeg");
                     contentValues.Put(MediaStore.IMediaColumns.RelativePath, Android.OS.Environment.DirectoryPictures);
                     Android.Net.Uri uri = contentResolver.Insert(MediaStore.Images.Media.ExternalContentUri, contentValues);
                     if (uri != null)
@@ -168,13 +168,14 @@ namespace AndroidVersion
             catch (System.Exception e)
             {
                 PCLLogger.WriteLog(e.ToString());
+                this.ShowLocalizedToast("photo_save_failed");
             }
         }
 
         private void ShowMenu()
         {
             Action action = () => {
-                DoWithPermission(SavePhoto, "android.permission.WRITE_EXTERNAL_STORAGE");
+                DoWithPermission(SavePhoto, (int)Build.VERSION.SdkInt >= 29 ? new string[0] : new[] { "android.permission.WRITE_EXTERNAL_STORAGE" });
             };
 
             this.ShowLocalizedActionSheet(null,

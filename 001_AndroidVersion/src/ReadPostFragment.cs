@@ -441,7 +441,7 @@ namespace AndroidVersion
         /// </summary>
         public async void PushRefresh()
         {
-            if (MessageNo == 0 && listView?.Adapter != null)
+            if (listView?.Adapter != null && MessageNo == 0)
             {
                 var msgNo = await DokiController.SyncFirstThread(controller);
                 if (msgNo != 0 && listView?.Adapter != null)

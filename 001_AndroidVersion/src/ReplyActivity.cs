@@ -180,6 +180,7 @@ namespace AndroidVersion
                 }
             }
             if(fileToUpload == null) {
+                XButtonClicked();
                 await this.ShowLocalizedMessageBox(R.String.error_picture, DialogButtons.OK);
             }
         }
@@ -196,7 +197,7 @@ namespace AndroidVersion
                 }
             }
             catch(System.Exception) {
-                // Ignore
+                await this.ShowLocalizedMessageBox(R.String.error_picture, DialogButtons.OK);
             }
             finally{
                 photoLocker.Exit();
@@ -219,7 +220,7 @@ namespace AndroidVersion
                 }
             }
             catch(System.Exception) {
-                // Ignore
+                await this.ShowLocalizedMessageBox(R.String.error_picture, DialogButtons.OK);
             }
             finally
             {
