@@ -68,6 +68,23 @@ namespace Tests
 		}
 
 		[Fact]
+		public void MessagesAskedWhileAScreenIsCoveredAllShowWhenItComesBack()
+		{
+			Open(typeof(ContactActivity));
+			var covered = (PCLControllerAndroidFragment)UiLoop.Invoke(() => ActivityManager.Top);
+			Open(typeof(PhotoActivity));
+			var answers = UiLoop.Invoke(() => new[] { covered.ShowMessageBox("First"), covered.ShowMessageBox("Second", DialogButtons.YesNo) });
+			UiLoop.Invoke(() => ActivityManager.Top.Finish());
+			UiLoop.WaitIdle();
+			var screen = Screen.Print();
+			Assert.Contains("message: First", screen);
+			Assert.Contains("message: Second", screen);
+			Screen.Run("press positive");
+			Screen.Run("press positive");
+			Assert.Equal(new[] { DialogResult.OK, DialogResult.Yes }, answers.Select(a => a.Result));
+		}
+
+		[Fact]
 		public void SaverKeepsValuesAcrossAPhoneRestart()
 		{
 			new PCLSaverAndroid().SaveString("restart.key", "kept");
@@ -99,6 +116,21 @@ namespace Tests
 			var names = new[] { "a10", "a2", "a01", "a1", "b" }.ToList();
 			names.Sort(util.NumericSort);
 			Assert.Equal(new[] { "a01", "a1", "a2", "a10", "b" }, names);
+			Assert.True(util.NumericSort("", "a") < 0 && util.NumericSort("a", "") > 0 && util.NumericSort("", "") == 0);
+		}
+
+		[Fact]
+		public async System.Threading.Tasks.Task CopyReplacesAFileOnlyOnceTheCopyIsWhole()
+		{
+			PCLFile.MakeReal(new PCLFileAndroid());
+			var dir = PhoneProcess.NewDataDir();
+			var dest = Path.Combine(dir, "dest.txt");
+			File.WriteAllText(dest, "old");
+			await new PCLFileAndroid().CopyAsync(Path.Combine(dir, "missing.txt"), dest, true);
+			Assert.Equal("old", File.ReadAllText(dest));
+			File.WriteAllText(Path.Combine(dir, "new.txt"), "new");
+			await new PCLFileAndroid().CopyAsync(Path.Combine(dir, "new.txt"), dest, true);
+			Assert.Equal("new", File.ReadAllText(dest));
 		}
 
 		[Fact]
@@ -108,7 +140,10 @@ namespace Tests
 			var original = Path.Combine(dir, "big.jpg");
 			using (var image = new Image<Rgba32>(2000, 1000)) image.SaveAsJpeg(original);
 			var thumbnail = Path.Combine(dir, "thumb.jpg");
+			// Written over a larger older file, the thumbnail leaves none of its bytes.
+			File.WriteAllBytes(thumbnail, new byte[1000000]);
 			Assert.True(new PCLImageAndroid().MakeThumbnail(original, thumbnail, 500, 500));
+			Assert.Equal(new byte[] { 0xFF, 0xD9 }, File.ReadAllBytes(thumbnail)[^2..]);
 			var size = new PCLImageAndroid().GetImageSize(thumbnail);
 			Assert.True(size.Width <= 500 && size.Height <= 500 && Math.Max(size.Width, size.Height) >= 250, $"{size.Width}x{size.Height}");
 		}

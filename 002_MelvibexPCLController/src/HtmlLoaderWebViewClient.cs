@@ -62,19 +62,20 @@ namespace Melvibex.PCLController {
 
 
         /// <summary>
-        /// Each call replaces tcs, so an earlier task that is still pending never completes. Run
-        /// only one load at a time per client.
+        /// Each call replaces tcs, so an earlier task that is still pending completes only through
+        /// its own token. Run only one load at a time per client.
         /// </summary>
         public Task<string> GetHtmlAsync (WebView webView, string url, CancellationToken token) {
             redirect = false;
-            tcs = new TaskCompletionSource<string> ();
+            var current = tcs = new TaskCompletionSource<string> ();
 
-            // Cancelling completes the task with an empty string instead of cancelling it, so
-            // callers see it the same way as a load error.
-            token.Register (() => {
-                tcs.TrySetResult ("");
-            	webView.StopLoading ();
+            // Cancelling completes this call's task with an empty string instead of cancelling it,
+            // so callers see it the same way as a load error; a task already done stays as it is.
+            var registration = token.Register (() => {
+                if (current.TrySetResult (""))
+                    webView.StopLoading ();
             });
+            current.Task.ContinueWith (done => registration.Dispose (), TaskScheduler.Default);
            
             webView.LoadUrl (url);
 

@@ -94,7 +94,7 @@ namespace Melvibex.PCLController {
 
         SimpleBroadcastReceiver signalReceiver;
         
-        protected AlertDialog pausedMessageBox;
+        protected List<AlertDialog> pausedMessageBoxes = new List<AlertDialog> ();
         protected bool paused = false;
         protected override void OnPause () {
             base.OnPause ();
@@ -108,13 +108,13 @@ namespace Melvibex.PCLController {
         protected override void OnResume () {
             base.OnResume ();
             paused = false;
-            if (pausedMessageBox != null) {
+            foreach (var pausedMessageBox in pausedMessageBoxes) {
                 if (!IsFinishing)
                 {
                     pausedMessageBox.Show();
                 }
-                pausedMessageBox = null;
             }
+            pausedMessageBoxes.Clear ();
 
             if (signalReceiver == null) {
                 signalReceiver = new SimpleBroadcastReceiver ((name, jsonParams) => OnReceiveSignal (name, jsonParams));
@@ -184,7 +184,7 @@ namespace Melvibex.PCLController {
                 tcs.TrySetResult (cancelResult);
             };
             if (paused) {
-                pausedMessageBox = messageBox;
+                pausedMessageBoxes.Add (messageBox);
             }
             else  if (!IsFinishing)
             {
@@ -261,11 +261,11 @@ namespace Melvibex.PCLController {
 
         protected override void OnDestroy () {
             HideWaiting ();
-            if (pausedMessageBox != null) {
+            foreach (var pausedMessageBox in pausedMessageBoxes) {
                 pausedMessageBox.Cancel ();
                 pausedMessageBox.Dispose ();
-                pausedMessageBox = null;
             }
+            pausedMessageBoxes.Clear ();
             if (_webView != null) {
                 _webView.RemoveAllViews ();
                 _webView.Destroy ();
@@ -340,7 +340,7 @@ namespace Melvibex.PCLController {
             };
 
             if (paused) {
-                pausedMessageBox = messageBox;
+                pausedMessageBoxes.Add (messageBox);
             }
             else  if (!IsFinishing)
             {
@@ -375,12 +375,12 @@ namespace Melvibex.PCLController {
             });
             var messageBox = builder.Create();
             messageBox.CancelEvent += (sender, e) => {
-                tcs.TrySetResult(new string[] {"", ""});
+                tcs.TrySetResult(fieldList.ConvertAll(n => "").ToArray());
             };
 
             if (paused)
             {
-                pausedMessageBox = messageBox;
+                pausedMessageBoxes.Add (messageBox);
             }
             else if (!IsFinishing)
             {

@@ -126,18 +126,9 @@ namespace Melvibex.PCLController
             try
             {
                 PCLFile.CreateDirectoryForFile(dest);
-                if (System.IO.File.Exists(dest))
+                if (System.IO.File.Exists(dest) && !overwrite)
                 {
-                    if (overwrite)
-                    {
-                        // The old file is deleted before copying, so if the copy fails there is no
-                        // file at dest.
-                        System.IO.File.Delete(dest);
-                    }
-                    else
-                    {
-                        return;
-                    }
+                    return;
                 }
 
                 string temp = dest + ".tmp";
@@ -150,8 +141,8 @@ namespace Melvibex.PCLController
                     await SourceStream.CopyToAsync(DestinationStream).ConfigureAwait(false);
                 }
 
-                // File.Move throws if dest exists, which is why dest was deleted above.
-                System.IO.File.Move(temp, dest);
+                // An old file at dest is replaced only now, so a failed copy leaves it as it was.
+                System.IO.File.Move(temp, dest, true);
             }
             catch (Exception e)
             {

@@ -153,9 +153,7 @@ namespace Melvibex.PCLController
                             return false;
                         }
 
-                        // OpenWrite does not truncate, so a shorter new JPEG written over a longer
-                        // old file leaves stale bytes at its end.
-                        using (var localStream = System.IO.File.OpenWrite(thumbnailPath))
+                        using (var localStream = System.IO.File.Create(thumbnailPath))
                         {
                             return thumbnail.Compress(Bitmap.CompressFormat.Jpeg, 60, localStream);
                         }
@@ -186,7 +184,7 @@ namespace Melvibex.PCLController
                             return false;
                         }
 
-                        using (var localStream = System.IO.File.OpenWrite(thumbnailPath))
+                        using (var localStream = System.IO.File.Create(thumbnailPath))
                         {
                             return await thumbnail.CompressAsync(Bitmap.CompressFormat.Jpeg, 60, localStream).ConfigureAwait(false);
                         }

@@ -64,8 +64,8 @@ namespace Melvibex.PCLController
             StringPointer pa = new StringPointer(a);
             StringPointer pb = new StringPointer(b);
 
-            // If either string is empty they compare as equal, even against a non-empty string.
-            if (pa && pb)
+            // Two empty strings compare as equal; an empty string sorts before a non-empty one.
+            if (pa || pb)
             {
                 while (pa)
                 {
