@@ -98,9 +98,7 @@ namespace PCLDoki
                 // A cancelled request is not recorded as a failure, so it can be tried again.
                 if (!success && !cts.IsCancellationRequested)
                 {
-                    // Add throws on a duplicate key; a key missing from failedTable is assumed
-                    // here.
-                    failedTable.Add(text, true);
+                    failedTable[text] = true;
                 }
                 controller.HideWaiting();
             }
