@@ -62,6 +62,13 @@ namespace Tests
 		}
 
 		[Fact]
+		public void TypeNamesLoadBackAsTheirTypeAlsoWhenGeneric()
+		{
+			Assert.Equal(typeof(DokiController), System.Type.GetType(PCLUtil.GetTypeName(typeof(DokiController))));
+			Assert.Equal(typeof(System.Collections.Generic.List<int>), System.Type.GetType(PCLUtil.GetTypeName(typeof(System.Collections.Generic.List<int>))));
+		}
+
+		[Fact]
 		public void PairsKeepOrderAndDuplicatesAndSkipBrokenOnes()
 		{
 			var pairs = PCLUtil.ParseQueryString("a=1&&b&a=2&=3&c=x=y");

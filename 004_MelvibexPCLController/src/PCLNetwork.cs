@@ -23,9 +23,9 @@ namespace Melvibex.PCLController
 		public static async Task<bool> WaitUntil(Func<Task> lazyStarter, CancellationToken token)
 		{
 			TaskCompletionSource<bool> tcs = new TaskCompletionSource<bool> ();
-			// The registration is never disposed, and a token that is already cancelled completes
-			// tcs at once.
-			token.Register (tcs.SetCanceled);
+			// The registration is disposed once the wait ends, and a token that is already cancelled
+			// completes tcs at once.
+			var registration = token.Register (tcs.SetCanceled);
 
 			bool success = false;
 			var op = Task.Run (async () => {
@@ -38,6 +38,7 @@ namespace Melvibex.PCLController
 			});
 			
 			await Task.WhenAny (op, tcs.Task).ConfigureAwait (false);
+			registration.Dispose ();
 			if (token.IsCancellationRequested) {
 				return false;
 			}
@@ -47,7 +48,7 @@ namespace Melvibex.PCLController
 		public static async Task<T> WaitUntil<T>(Func<Task<T>> lazyStarter, CancellationToken token)
 		{
 			TaskCompletionSource<bool> tcs = new TaskCompletionSource<bool>();
-			token.Register (tcs.SetCanceled);
+			var registration = token.Register (tcs.SetCanceled);
 
 			T result = default(T);
 			var op = Task.Run(async () => {
@@ -59,17 +60,19 @@ namespace Melvibex.PCLController
 			});
 
 			await Task.WhenAny (op, tcs.Task).ConfigureAwait (false);
+			registration.Dispose ();
 			// On cancel this returns whatever result holds at that moment, usually default.
 			return result; // might be default
 		}
 
 		/// <summary>
-		/// The response is not disposed here; the caller owns the returned stream.
+		/// A successful response is not disposed here; the caller owns the returned stream.
 		/// </summary>
 		public static async Task<Stream> GetStreamAsync(this HttpClient thisClient, string url, CancellationToken token)
 		{
 			HttpResponseMessage response = await thisClient.GetAsync (url, HttpCompletionOption.ResponseHeadersRead, token).ConfigureAwait (false);
 			if (!response.IsSuccessStatusCode) {
+				response.Dispose ();
 				return null;
 			}
 			return await response.Content.ReadAsStreamAsync().ConfigureAwait (false);

@@ -61,8 +61,7 @@ namespace Melvibex.PCLController
 
 		public static string GetTypeName(Type type)
 		{
-			var splited = type.AssemblyQualifiedName.Split(',');
-			return splited[0] + "," + splited[1];
+			return type.FullName + ", " + type.Assembly.GetName().Name;
 		}
 
 		#endregion
