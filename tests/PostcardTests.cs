@@ -113,10 +113,10 @@ namespace Tests
 			}
 			var notAPicture = Path.Combine(NewDataDir(), "broken.jpg");
 			File.WriteAllText(notAPicture, "not a picture");
-			var pickPhoto = new[] { "tap DDPS2_PhotoButton", "choose 1", "pick " + photo };
-			var replied = Run(second, server, new[] { "tap DDPS2_MainMenu_ReadPost", "tap ReplyButtonClicked" }.Then(pickPhoto,
-				"tap XButtonClicked", pickPhoto, "tap DDPS2_PhotoButton", "choose 1", "pick " + notAPicture, "press positive",
-				pickPhoto, "type input Message 7 with a photo", "tap SendButtonClicked"));
+			string[] pick(string file) => new[] { "tap DDPS2_PhotoButton", "choose 1", "pick " + file };
+			var replied = Run(second, server, new[] { "tap DDPS2_MainMenu_ReadPost", "tap ReplyButtonClicked" }.Then(pick(photo),
+				"tap XButtonClicked", pick(photo), pick(notAPicture), "press positive",
+				pick(photo), "type input Message 7 with a photo", "tap SendButtonClicked"));
 			Assert.Contains("item 1: Choose from gallery", replied[3]);
 			Assert.Contains("photoView ImageView [bitmap", replied[5]);
 			Assert.DoesNotContain("photoView", replied[6]);
