@@ -10,6 +10,8 @@ using Android.Widget;
 
 using Melvibex.PCLController;
 
+using PCLDoki;
+
 namespace AndroidVersion
 {
     [Activity(ScreenOrientation = Android.Content.PM.ScreenOrientation.Portrait, WindowSoftInputMode = SoftInput.AdjustPan, LaunchMode = Android.Content.PM.LaunchMode.SingleInstance)]
@@ -48,7 +50,7 @@ namespace AndroidVersion
         protected override void OnActivityResult(int requestCode, [GeneratedEnum] Result resultCode, Android.Content.Intent data)
         {
             base.OnActivityResult(requestCode, resultCode, data);
-            if (requestCode == 2 && resultCode == Result.Ok)
+            if (requestCode == RequestCode.Captcha && resultCode == Result.Ok)
             {
                 StartActivity(typeof(GenderActivity));
                 Finish();

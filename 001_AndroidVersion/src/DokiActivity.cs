@@ -169,7 +169,7 @@ namespace AndroidVersion
             if ((int)Android.OS.Build.VERSION.SdkInt < 26)
                 return;
 
-            var channelDefault = new NotificationChannel("DokiKeyNames.FCMDefaultChannel", "DEFAULT", NotificationImportance.High);
+            var channelDefault = new NotificationChannel(DokiKeyNames.FCMDefaultChannel, "DEFAULT", NotificationImportance.High);
             channelDefault.SetShowBadge(true);
             channelDefault.EnableVibration(true);
             channelDefault.SetSound(Android.Net.Uri.Parse("android.resource://com.welrelio.dokidokipostbox/" + Resource.Raw.new_alarm), null);
@@ -178,20 +178,20 @@ namespace AndroidVersion
             var manager = (NotificationManager)GetSystemService(Service.NotificationService);
             manager.CreateNotificationChannel(channelDefault);
 
-            var channelSound = new NotificationChannel("DokiKeyNames.FCMSoundOnlyChannel", "SOUND ONLY", NotificationImportance.High);
+            var channelSound = new NotificationChannel(DokiKeyNames.FCMSoundOnlyChannel, "SOUND ONLY", NotificationImportance.High);
             channelSound.SetShowBadge(true);
             channelSound.SetSound(Android.Net.Uri.Parse("android.resource://com.welrelio.dokidokipostbox/" + Resource.Raw.new_alarm), null);
             channelSound.LockscreenVisibility = NotificationVisibility.Private;
             manager.CreateNotificationChannel(channelSound);
 
-            var channelVib = new NotificationChannel("DokiKeyNames.FCMVibOnlyChannel", "VIBRATION ONLY", NotificationImportance.High);
+            var channelVib = new NotificationChannel(DokiKeyNames.FCMVibOnlyChannel, "VIBRATION ONLY", NotificationImportance.High);
             channelVib.SetShowBadge(true);
             channelVib.EnableVibration(true);
             channelVib.SetSound(null, null);
             channelVib.LockscreenVisibility = NotificationVisibility.Private;
             manager.CreateNotificationChannel(channelVib);
 
-            var channelMute = new NotificationChannel("DokiKeyNames.FCMMuteChannel", "MUTE", NotificationImportance.High);
+            var channelMute = new NotificationChannel(DokiKeyNames.FCMMuteChannel, "MUTE", NotificationImportance.High);
             channelMute.SetShowBadge(true);
             channelMute.SetSound(null, null);
             channelMute.LockscreenVisibility = NotificationVisibility.Private;
@@ -286,7 +286,7 @@ namespace AndroidVersion
 
             switch (requestCode)
             {
-                case 1:
+                case RequestCode.GCMHandler:
                     {
                         if (resultCode == Result.Ok)
                             forGooglePlayService.TrySetResult(true);
@@ -309,7 +309,7 @@ namespace AndroidVersion
             {
                 forGooglePlayService = new TaskCompletionSource<bool>();
 
-                Android.App.Dialog errorDialog = Android.Gms.Common.GoogleApiAvailability.Instance.GetErrorDialog(this, queryResult, 1 /*PLAY_SERVICES_RESOLUTION_REQUEST*/);
+                Android.App.Dialog errorDialog = Android.Gms.Common.GoogleApiAvailability.Instance.GetErrorDialog(this, queryResult, RequestCode.GCMHandler);
 
                 if (errorDialog != null)
                 {
@@ -441,7 +441,7 @@ namespace AndroidVersion
 		#region Captcha
 		public void ShowCaptcha()
         {
-            StartActivityForResult(typeof(CaptchaActivity), 2);
+            StartActivityForResult(typeof(CaptchaActivity), RequestCode.Captcha);
         }
 		#endregion
 	}

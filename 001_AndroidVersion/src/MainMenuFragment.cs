@@ -96,7 +96,7 @@ namespace AndroidVersion
 		public async Task DDPS2_MainMenu_ReadPost() {
 			var messageNo = await DokiController.SyncFirstThread(controller);
 			
-			controller.ReplaceFragment(typeof(ReadPostFragment), "DokiKeyNames.MessageNo", messageNo);
+			controller.ReplaceFragment(typeof(ReadPostFragment), DokiKeyNames.MessageNo, messageNo);
 		}
 
 		/// <summary>

@@ -3,6 +3,7 @@ using Android.Media;
 using Android.Util;
 using AndroidX.Fragment.App;
 using Melvibex.PCLController;
+using PCLDoki;
 
 namespace AndroidVersion
 {
@@ -27,19 +28,19 @@ namespace AndroidVersion
                 {
                     // On first run the last ad time is taken as now, so no ad appears in the first
                     // 30 minutes.
-                    lastAdTime = PCLSaver.LoadObject<DateTime>("DokiKeyNames.AdTimer2", DateTime.Now);
-                    PCLSaver.SaveObject("DokiKeyNames.AdTimer2", lastAdTime);
+                    lastAdTime = PCLSaver.LoadObject<DateTime>(DokiKeyNames.AdTimer, DateTime.Now);
+                    PCLSaver.SaveObject(DokiKeyNames.AdTimer, lastAdTime);
                 }
                 return lastAdTime;
             }
             set
             {
                 lastAdTime = value;
-                PCLSaver.SaveObject("DokiKeyNames.AdTimer2", lastAdTime);
+                PCLSaver.SaveObject(DokiKeyNames.AdTimer, lastAdTime);
             }
         }
 
-        static int adCounter = PCLSaver.LoadObject<int>("DokiKeyNames.AdCounter2", 0);
+        static int adCounter = PCLSaver.LoadObject<int>(DokiKeyNames.AdCounter, 0);
         static int AdCounter
         {
             get {
@@ -48,7 +49,7 @@ namespace AndroidVersion
             set
             {
                 adCounter = value;
-                PCLSaver.SaveObject("DokiKeyNames.AdCounter2", adCounter);
+                PCLSaver.SaveObject(DokiKeyNames.AdCounter, adCounter);
             }
         }
 

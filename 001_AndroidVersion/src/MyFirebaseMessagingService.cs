@@ -49,7 +49,7 @@ namespace AndroidVersion
 			try {
 				_sp = PreferenceManager.GetDefaultSharedPreferences(Application.Context);
 				_spe = _sp.Edit();
-				_spe.PutString("DokiKeyNames.PushReceived", "true");
+				_spe.PutString(DokiKeyNames.PushReceived, "true");
 				_spe.Apply();
 
 			}catch(Exception){
@@ -66,7 +66,7 @@ namespace AndroidVersion
 			get{ 
 				try {
 					_sp = PreferenceManager.GetDefaultSharedPreferences(Application.Context);
-					var soundOn = _sp.GetString("DokiKeyNames.OptionSoundOn", "true");
+					var soundOn = _sp.GetString(DokiKeyNames.OptionSound, "true");
 					return soundOn.Contains("true");
 				} catch (Exception) {
 					return false;
@@ -78,7 +78,7 @@ namespace AndroidVersion
 			get{ 
 				try{
 					_sp = PreferenceManager.GetDefaultSharedPreferences(Application.Context);
-					var vibOn = _sp.GetString("DokiKeyNames.OptionVibrate", "true");
+					var vibOn = _sp.GetString(DokiKeyNames.OptionVibrate, "true");
 					return vibOn.Contains("true");
 				}catch(Exception){
 					return false;
@@ -94,13 +94,13 @@ namespace AndroidVersion
 				var vibOn = this.VibOn;
 
 				if (soundOn && vibOn)
-					return "DokiKeyNames.FCMDefaultChannel";
+					return DokiKeyNames.FCMDefaultChannel;
 				else if (soundOn)
-					return  "DokiKeyNames.FCMSoundOnlyChannel";
+					return DokiKeyNames.FCMSoundOnlyChannel;
 				else if (vibOn)
-					return  "DokiKeyNames.FCMVibOnlyChannel";
+					return DokiKeyNames.FCMVibOnlyChannel;
 				else
-					return  "DokiKeyNames.FCMMuteChannel";
+					return DokiKeyNames.FCMMuteChannel;
 			}
 		}
 

@@ -124,9 +124,9 @@ namespace AndroidVersion
         private void PrivacyClicked()
         {
             var intent = new Android.Content.Intent(Activity, typeof(AgreeActivity));
-            // Request code 3 is shared with the country, language and gender pickers;
+            // RequestCode.Option is shared with the country, language and gender pickers;
             // OnActivityResult only redraws the list for it.
-            StartActivityForResult(intent, 3);
+            StartActivityForResult(intent, RequestCode.Option);
         }
 
         /// <summary>
@@ -193,19 +193,19 @@ namespace AndroidVersion
         }
 
         /// <summary>
-        /// A result code of -1 is Android's RESULT_OK; cancelled pickers leave the list as it is.
+        /// Cancelled pickers leave the list as it is.
         /// </summary>
         public override void OnActivityResult(int requestCode, int resultCode, Android.Content.Intent? data)
         {
             base.OnActivityResult(requestCode, resultCode, data);
-            if (resultCode != -1)
+            if (resultCode != (int)Result.Ok)
             {
                 return;
             }
 
             switch (requestCode)
             {
-                case 3:
+                case RequestCode.Option:
                     ((BaseAdapter)adapter).NotifyDataSetChanged();
                     break;
             }
@@ -231,19 +231,19 @@ namespace AndroidVersion
         private void CountrySelect()
         {
             var intent = new Android.Content.Intent(Activity, typeof(CountryActivity));
-            StartActivityForResult(intent, 3);
+            StartActivityForResult(intent, RequestCode.Option);
         }
 
         private void LanguageSelect()
         {
             var intent = new Android.Content.Intent(Activity, typeof(LanguageActivity));
-            StartActivityForResult(intent, 3);
+            StartActivityForResult(intent, RequestCode.Option);
         }
 
         private void GenderSelect()
         {
             var intent = new Android.Content.Intent(Activity, typeof(GenderActivity));
-            StartActivityForResult(intent, 3);
+            StartActivityForResult(intent, RequestCode.Option);
         }
 
         private void AccountClicked()

@@ -28,7 +28,7 @@ namespace AndroidVersion
         Action afterPermission;
         /// <summary>
         /// Only permissions not yet granted are requested. If all are already granted, the action
-        /// runs at once. Request code 9 links the result back here.
+        /// runs at once. RequestCode.Permission links the result back here.
         /// </summary>
         protected void DoWithPermission(Action action, params string[] permissions)
         {
@@ -44,7 +44,7 @@ namespace AndroidVersion
             if (list.Count > 0)
             {
                 afterPermission = action;
-                ActivityCompat.RequestPermissions(this, list.ToArray(), 9);
+                ActivityCompat.RequestPermissions(this, list.ToArray(), RequestCode.Permission);
             }
             else
             {
@@ -56,7 +56,7 @@ namespace AndroidVersion
         {
             base.OnRequestPermissionsResult(requestCode, permissions, grantResults);
 
-            if (requestCode == 9)
+            if (requestCode == RequestCode.Permission)
             {
                 // An empty result array means the request was interrupted, and it is treated like
                 // a refusal.
@@ -92,9 +92,9 @@ namespace AndroidVersion
 
         protected override void OnInitView(Bundle savedInstanceState)
         {
-            // The extra key is the literal string "DokiKeyNames.PhotoFileName", the same key
-            // ReplyActivity uses for its saved path.
-            photoPath = Intent.GetStringExtra("DokiKeyNames.PhotoFileName");
+            // The extra key is DokiKeyNames.PhotoFileName, the same key ReplyActivity uses for its
+            // saved path.
+            photoPath = Intent.GetStringExtra(DokiKeyNames.PhotoFileName);
 
             // The display bitmap is decoded with 650 by 650 bounds. Saving copies the file at
             // photoPath, not this bitmap. If decoding fails, no long-click listener is attached

@@ -45,11 +45,11 @@ namespace AndroidVersion
             var readMessageNo = DokiInbox.FirstMessage;
             if (savedInstanceState == null)
             {
-                readMessageNo = Arguments.GetLong("DokiKeyNames.MessageNo", readMessageNo);
+                readMessageNo = Arguments.GetLong(DokiKeyNames.MessageNo, readMessageNo);
             }
-            else if (savedInstanceState.ContainsKey("DokiKeyNames.MessageNo"))
+            else if (savedInstanceState.ContainsKey(DokiKeyNames.MessageNo))
             {
-                readMessageNo = savedInstanceState.GetLong("DokiKeyNames.MessageNo");
+                readMessageNo = savedInstanceState.GetLong(DokiKeyNames.MessageNo);
             }
             adapter = new PostAdapter(readMessageNo);
         }
@@ -148,7 +148,7 @@ namespace AndroidVersion
             var messageNo = adapter?.MessageNo ?? 0;
             if (messageNo > 0)
             {
-                outState.PutLong("DokiKeyNames.MessageNo", messageNo);
+                outState.PutLong(DokiKeyNames.MessageNo, messageNo);
             }
         }
 
@@ -289,7 +289,7 @@ namespace AndroidVersion
                 var url = DokiPath.PicturePath(item.messageNo);
                 if (File.Exists(url))
                 {
-                    controller.StartActivity(typeof(PhotoActivity), "DokiKeyNames.PhotoFileName", url);
+                    controller.StartActivity(typeof(PhotoActivity), DokiKeyNames.PhotoFileName, url);
                 }
             }
         }
@@ -354,8 +354,8 @@ namespace AndroidVersion
         public void ReplyButtonClicked()
         {
             var intent = new Android.Content.Intent(Activity, typeof(ReplyActivity));
-            intent.PutExtra("DokiKeyNames.MessageNo", MessageNo);
-            StartActivityForResult(intent, 4);
+            intent.PutExtra(DokiKeyNames.MessageNo, MessageNo);
+            StartActivityForResult(intent, RequestCode.Reply);
         }
 
         /// <summary>
@@ -397,16 +397,16 @@ namespace AndroidVersion
         public override void OnActivityResult(int requestCode, int resultCode, Android.Content.Intent data)
         {
             base.OnActivityResult(requestCode, resultCode, data);
-            if (resultCode != -1)
+            if (resultCode != (int)Result.Ok)
             {
                 return;
             }
 
             switch (requestCode)
             {
-                case 4:
+                case RequestCode.Reply:
                     // A missing message number becomes 0, which shows the empty view.
-                    Reload(data.GetLongExtra("DokiKeyNames.MessageNo", 0), 1);
+                    Reload(data.GetLongExtra(DokiKeyNames.MessageNo, 0), 1);
                     break;
             }
         }

@@ -39,7 +39,7 @@ namespace AndroidVersion
         protected override void OnSaveInstanceState(Bundle outState)
         {
             if(!string.IsNullOrWhiteSpace(fileToUpload)) {
-                outState.PutString("DokiKeyNames.PhotoFileName", fileToUpload);
+                outState.PutString(DokiKeyNames.PhotoFileName, fileToUpload);
             }
 
             base.OnSaveInstanceState(outState);
@@ -50,7 +50,7 @@ namespace AndroidVersion
             navigationBar.SetLocalizedRightButtonText(R.String.DDPS2_SendPost);
             // Without a message number (the default is 0) there is nothing to reply to, so the
             // screen closes.
-            msgNo = Intent.GetLongExtra("DokiKeyNames.MessageNo", 0);
+            msgNo = Intent.GetLongExtra(DokiKeyNames.MessageNo, 0);
             if(msgNo == 0) {
                 this.Finish();
                 return;
@@ -70,7 +70,7 @@ namespace AndroidVersion
                 input.Append(text);
             }
 
-            fileToUpload = savedInstanceState == null ? null : savedInstanceState.GetString("DokiKeyNames.PhotoFileName");
+            fileToUpload = savedInstanceState == null ? null : savedInstanceState.GetString(DokiKeyNames.PhotoFileName);
             if(!string.IsNullOrEmpty(fileToUpload)) {
                 // This is a 100 by 100 thumbnail. If the restored file cannot be decoded, the path
                 // is dropped and no photo is attached.
@@ -90,7 +90,7 @@ namespace AndroidVersion
         public async Task SendButtonClicked() {
             // ReplyPost returning msgNo means not sent, so the screen stays. A negative value asks
             // for the captcha. Any other value is passed back to the caller as
-            // "DokiKeyNames.MessageNo".
+            // DokiKeyNames.MessageNo.
             long nextMsgNo = await DokiController.ReplyPost(this, msgNo, input.Text, fileToUpload);
             if(nextMsgNo == msgNo) {
                 return;
@@ -108,7 +108,7 @@ namespace AndroidVersion
             await this.ShowLocalizedMessageBox("DDPS2_SentPostcard", DialogButtons.OK);
 
             Intent i = new Intent();
-            i.PutExtra("DokiKeyNames.MessageNo", nextMsgNo);
+            i.PutExtra(DokiKeyNames.MessageNo, nextMsgNo);
             SetResult(Result.Ok, i);
             this.Finish();
         }
