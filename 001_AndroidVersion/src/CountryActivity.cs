@@ -35,7 +35,7 @@ namespace AndroidVersion
 
         private void OnItemClick(int position)
         {
-            SafeButtonHandlerAsync((Func<Task>)(async () =>
+            SafeButtonHandlerAsync(async () =>
             {
                 string country = adapter[position];
 
@@ -46,7 +46,7 @@ namespace AndroidVersion
                 }
 
                 Finish();
-            }));
+            });
         }
 
         public void NavigationBarClicked()

@@ -100,7 +100,7 @@ namespace AndroidVersion
         /// </summary>
         private async void ClearCache()
         {
-            if (await IPCLControllerHelper.ShowLocalizedMessageBox(controller, "DDPS2_Option_ClearCacheConfirm", DialogButtons.YesNo) == DialogResult.Yes)
+            if (await controller.ShowLocalizedMessageBox("DDPS2_Option_ClearCacheConfirm", DialogButtons.YesNo) == DialogResult.Yes)
             {
                 controller.ShowWaiting();
                 await System.Threading.Tasks.Task.Run(() =>
@@ -142,7 +142,7 @@ namespace AndroidVersion
                 // show the toggled value.
                 if (cellMeta.Type == OptionCellType.Checker)
                 {
-                    ((BaseAdapter)adapter).NotifyDataSetChanged();
+                    adapter.NotifyDataSetChanged();
                 }
             }
         }
@@ -168,7 +168,7 @@ namespace AndroidVersion
         private void ToggleTimeOption()
         {
             DokiOption.SimpleTime = !DokiOption.SimpleTime;
-            ((BaseAdapter)adapter).NotifyDataSetChanged();
+            adapter.NotifyDataSetChanged();
         }
 
         private string CurrentLanguage()
@@ -206,20 +206,19 @@ namespace AndroidVersion
             switch (requestCode)
             {
                 case RequestCode.Option:
-                    ((BaseAdapter)adapter).NotifyDataSetChanged();
+                    adapter.NotifyDataSetChanged();
                     break;
             }
         }
 
         /// <summary>
-        /// The hosting activity is closed only when deletion reports success, and controller is
-        /// cast to Activity for that.
+        /// The hosting activity is closed only when deletion reports success.
         /// </summary>
         private async void DeleteUser()
         {
             if (await DokiController.DeleteUser(controller))
             {
-                ((Activity)controller).Finish();
+                controller.Finish();
             }
         }
         
@@ -264,7 +263,7 @@ namespace AndroidVersion
                     GoogleLogin.ShowLogin(controller, AfterGoogleLogin);
                 }
 
-                ((BaseAdapter)adapter).NotifyDataSetChanged();
+                adapter.NotifyDataSetChanged();
             }));
         }
 
@@ -278,7 +277,7 @@ namespace AndroidVersion
             {
                 if (await DokiController.RegisterGoogle(controller, callback))
                 {
-                    ((BaseAdapter)adapter).NotifyDataSetChanged();
+                    adapter.NotifyDataSetChanged();
                 }
                 else
                 {
@@ -293,7 +292,7 @@ namespace AndroidVersion
             {
                 if (await DokiController.RegisterFacebook(controller, callback))
                 {
-                    ((BaseAdapter)adapter).NotifyDataSetChanged();
+                    adapter.NotifyDataSetChanged();
                 }
                 else
                 {
@@ -311,7 +310,7 @@ namespace AndroidVersion
                     FacebookLogin.ShowLogin(controller, AfterFacebookLogin);
                 }
 
-                ((BaseAdapter)adapter).NotifyDataSetChanged();
+                adapter.NotifyDataSetChanged();
             }));
         }
 
@@ -348,7 +347,7 @@ namespace AndroidVersion
 
         public void OnActivityResult(Java.Lang.Object result)
         {
-            ((BaseAdapter)adapter).NotifyDataSetChanged();
+            adapter.NotifyDataSetChanged();
         }
     }
 }

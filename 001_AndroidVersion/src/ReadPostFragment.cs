@@ -162,7 +162,7 @@ namespace AndroidVersion
                 // keeps the previously viewed entry in place.
                 if (position > 0)
                 {
-                    ((BaseAdapter)adapter).NotifyDataSetChanged();
+                    adapter.NotifyDataSetChanged();
                     listView.ScrollToIndex(position - 1);
                 }
                 

@@ -237,11 +237,9 @@ namespace AndroidVersion
 
             // Devices without a camera go straight to the gallery picker.
             if(PackageManager.HasSystemFeature("android.hardware.camera")) {
-                Action act = () => TakePhoto();
-                Action act2 = () => ChoosePhoto();
                 this.ShowLocalizedActionSheet(null,
-                    nameof(R.String.DDPS2_TakePhoto), act,
-                    nameof(R.String.DDPS2_ChoosePhoto), act2);
+                    nameof(R.String.DDPS2_TakePhoto), new Action(TakePhoto),
+                    nameof(R.String.DDPS2_ChoosePhoto), new Action(ChoosePhoto));
             }
             else {
                 ChoosePhoto();

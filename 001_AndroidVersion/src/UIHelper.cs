@@ -169,9 +169,9 @@ namespace AndroidVersion
             {
                 // Only visible rows have child views; positions off screen give null.
                 var childIndex = position - listView.FirstVisiblePosition;
-                var numChildren = ((ViewGroup)listView).ChildCount;
+                var numChildren = listView.ChildCount;
                 if (childIndex >= 0 && childIndex < numChildren)
-                    return ((ViewGroup)listView).GetChildAt(childIndex);
+                    return listView.GetChildAt(childIndex);
             }
             catch (Exception e)
             {
