@@ -7,9 +7,6 @@ using Com.Ironsource.Mediationsdk.Logger;
 using Com.Ironsource.Mediationsdk.Sdk;
 using Xamarin.Essentials;
 
-#pragma warning disable CS0618
-#pragma warning restore CS0618
-
 namespace AndroidVersion
 {
     /// <summary>

@@ -11,9 +11,6 @@ namespace AndroidVersion
     using Android.OS;
     using Xamarin.Essentials;
 
-#pragma warning disable CS0618
-#pragma warning restore CS0618
-
     /// <summary>
     /// Shows an interstitial only after three skipped calls and when 30 minutes have passed since
     /// the last shown ad. Both the count and the time persist across restarts.

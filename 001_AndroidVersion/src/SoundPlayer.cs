@@ -5,9 +5,6 @@ using Android.Media;
 using Melvibex.PCLController;
 using Xamarin.Essentials;
 
-#pragma warning disable CS0618
-#pragma warning restore CS0618
-
 namespace AndroidVersion
 {
     public static class SoundPlayer

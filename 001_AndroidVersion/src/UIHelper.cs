@@ -20,9 +20,6 @@ using Melvibex.PCLController;
 using DialogFragment = AndroidX.Fragment.App.DialogFragment;
 using Android.Webkit;
 
-#pragma warning disable CS0618
-#pragma warning restore CS0618
-
 namespace AndroidVersion
 {
     public static class UIHelper
