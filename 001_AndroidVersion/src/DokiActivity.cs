@@ -332,8 +332,8 @@ namespace AndroidVersion
                     return string.Empty;
 
                 var tcs = new TaskCompletionSource<string>();
-                var listner = new FCMTokenListener(tcs);
-                FirebaseMessaging.Instance.GetToken().AddOnCompleteListener(listner);
+                var listener = new FCMTokenListener(tcs);
+                FirebaseMessaging.Instance.GetToken().AddOnCompleteListener(listener);
 
                 var pushId = await tcs.Task;
                 if (string.IsNullOrEmpty(pushId))

@@ -35,8 +35,9 @@ namespace AndroidVersion
 			// The flag is written first so the menu badge sees it when the delayed "PushReceived"
 			// signal arrives.
 			MarkPushReceived();
-			// cx is started without awaiting; the signal is sent about 100 ms later on its own.
-			PCLNetwork.SupressWarning(cx());
+			// SendPushReceivedSignal is started without awaiting; the signal is sent about 100 ms
+			// later on its own.
+			PCLNetwork.SupressWarning(SendPushReceivedSignal());
 			SendNotification(message.Data);
 		}
 
@@ -106,7 +107,7 @@ namespace AndroidVersion
 
 
 
-		internal static async Task cx(){
+		internal static async Task SendPushReceivedSignal(){
 			await Task.Delay(100);
 			PCLUtil.SendSignal("PushReceived");
 		}

@@ -155,9 +155,9 @@ namespace AndroidVersion
                 else
                 {
                     var picturesDir = Android.OS.Environment.GetExternalStoragePublicDirectory(Android.OS.Environment.DirectoryPictures);
-                    var caseKunDir = System.IO.Path.Combine(picturesDir.AbsolutePath, PCLLocal.GetString(R.String.app_name));
-                    Directory.CreateDirectory(caseKunDir);
-                    string destPath = System.IO.Path.Combine(caseKunDir, filename);
+                    var appPicturesDir = System.IO.Path.Combine(picturesDir.AbsolutePath, PCLLocal.GetString(R.String.app_name));
+                    Directory.CreateDirectory(appPicturesDir);
+                    string destPath = System.IO.Path.Combine(appPicturesDir, filename);
                     System.IO.File.Copy(photoPath, destPath);
 
                     Android.Media.MediaScannerConnection.ScanFile(this, new string[] { destPath }, null, null);

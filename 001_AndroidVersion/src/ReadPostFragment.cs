@@ -286,10 +286,10 @@ namespace AndroidVersion
             var item = adapter[position];
             if (item.HasPicture)
             {
-                var url = DokiPath.PicturePath(item.messageNo);
-                if (File.Exists(url))
+                var path = DokiPath.PicturePath(item.messageNo);
+                if (File.Exists(path))
                 {
-                    controller.StartActivity(typeof(PhotoActivity), DokiKeyNames.PhotoFileName, url);
+                    controller.StartActivity(typeof(PhotoActivity), DokiKeyNames.PhotoFileName, path);
                 }
             }
         }

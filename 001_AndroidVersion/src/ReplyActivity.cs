@@ -144,8 +144,8 @@ namespace AndroidVersion
 
             if (result != null)
             {
-                var input = new FileInfo(result);
-                if (input.Length <= 777777)
+                var fileInfo = new FileInfo(result);
+                if (fileInfo.Length <= 777777)
                 {
                     return result;
                 }

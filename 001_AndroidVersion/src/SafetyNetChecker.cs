@@ -16,7 +16,7 @@ namespace AndroidVersion
         /// </summary>
         static bool VerifyAttestResponse(string data, byte[] sentNonce, DateTimeOffset requestTime)
         {
-            var result = JsonHelper.ToJsonObject<SafeNetResult>(data);
+            var result = JsonHelper.ToJsonObject<SafetyNetResult>(data);
 
             if (!result.ctsProfileMatch)
             {
@@ -47,7 +47,7 @@ namespace AndroidVersion
             return true;
         }
 
-        public class SafeNetResult
+        public class SafetyNetResult
         {
             public string nonce;
             public long timestampMs;
