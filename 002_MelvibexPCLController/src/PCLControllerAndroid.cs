@@ -65,7 +65,7 @@ namespace Melvibex.PCLController {
         }
 
         public int GetOSType () {
-            return 1; //android
+            return (int)OSType.Android;
         }
 
         public string GetAndroidId () {

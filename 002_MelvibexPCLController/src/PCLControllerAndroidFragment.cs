@@ -119,7 +119,7 @@ namespace Melvibex.PCLController {
             if (signalReceiver == null) {
                 signalReceiver = new SimpleBroadcastReceiver ((name, jsonParams) => OnReceiveSignal (name, jsonParams));
                 LocalBroadcastManager localBroadcastManager = LocalBroadcastManager.GetInstance (this);
-                var filter = new Android.Content.IntentFilter("PCLUtilSignalKey");
+                var filter = new Android.Content.IntentFilter(PCLUtil.SignalKey);
                 localBroadcastManager.RegisterReceiver (signalReceiver, filter);
             }
         }

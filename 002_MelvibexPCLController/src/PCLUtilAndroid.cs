@@ -15,12 +15,12 @@ namespace Melvibex.PCLController
             // API levels below 11 have only the old text clipboard; newer ones use ClipData.
             if ((int)Build.VERSION.SdkInt < 11)
             {
-                Android.Text.ClipboardManager clipboard = (Android.Text.ClipboardManager)Application.Context.GetSystemService("clipboard");
+                Android.Text.ClipboardManager clipboard = (Android.Text.ClipboardManager)Application.Context.GetSystemService(Context.ClipboardService);
                 clipboard.Text = text;
             }
             else
             {
-                Android.Content.ClipboardManager clipboard = (Android.Content.ClipboardManager)Application.Context.GetSystemService("clipboard");
+                Android.Content.ClipboardManager clipboard = (Android.Content.ClipboardManager)Application.Context.GetSystemService(Context.ClipboardService);
                 ClipData clip = ClipData.NewPlainText("text", text);
                 clipboard.PrimaryClip = clip;
             }
@@ -32,11 +32,11 @@ namespace Melvibex.PCLController
         /// </summary>
         public void SendSignal(string name, params object[] args)
         {
-            Intent intent = new Intent("PCLUtilSignalKey");
-            intent.PutExtra("PCLUtilSignalValue", name);
+            Intent intent = new Intent(PCLUtil.SignalKey);
+            intent.PutExtra(PCLUtil.SignalValue, name);
             if (args != null && args.Length > 0)
             {
-                intent.PutExtra("PCLUtilSignalArgs", JsonHelper.ToJsonString(args));
+                intent.PutExtra(PCLUtil.SignalArgs, JsonHelper.ToJsonString(args));
             }
 
             LocalBroadcastManager.GetInstance(Application.Context).SendBroadcast(intent);

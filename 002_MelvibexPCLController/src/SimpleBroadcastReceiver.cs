@@ -20,7 +20,7 @@ namespace Melvibex.PCLController
         {
             if (this.todo != null)
             {
-                this.todo(intent.GetStringExtra("PCLUtilSignalValue"), intent.GetStringExtra("PCLUtilSignalArgs"));
+                this.todo(intent.GetStringExtra(PCLUtil.SignalValue), intent.GetStringExtra(PCLUtil.SignalArgs));
             }
         }
     }
