@@ -116,8 +116,7 @@ namespace Melvibex.PCLController {
             // Rfc2898DeriveBytes defaults to 1000 iterations, so the same password and keyLength
             // always give the same key.
             using (Rfc2898DeriveBytes key = new Rfc2898DeriveBytes (password, pepper)) {
-                byte[] keyValue = key.GetBytes (keyLength);
-                return keyValue;
+                return key.GetBytes (keyLength);
             }
         }
 

@@ -63,7 +63,7 @@ namespace Melvibex.PCLController
 
         private static Bitmap DecodeBitmap(string path, int reqWidth, int reqHeight)
         {
-            var image = (Bitmap)null;
+            Bitmap image = null;
             BitmapFactory.Options options = new BitmapFactory.Options { InJustDecodeBounds = true };
 
             BitmapFactory.DecodeFile(path, options);
