@@ -42,9 +42,9 @@ namespace Melvibex.PCLController {
         static void AndroidPatch () {
             Uri.EscapeDataString ("");
 #if !DEBUG
-            var flagsProperty = typeof (Uri).GetField ("s_IriParsing", BindingFlags.NonPublic | BindingFlags.Static | BindingFlags.GetField);
-            if (flagsProperty != null) {
-                flagsProperty.SetValue (null, false);
+            var iriParsingField = typeof (Uri).GetField ("s_IriParsing", BindingFlags.NonPublic | BindingFlags.Static | BindingFlags.GetField);
+            if (iriParsingField != null) {
+                iriParsingField.SetValue (null, false);
             }
 #endif
         }

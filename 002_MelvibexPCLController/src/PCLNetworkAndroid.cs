@@ -28,7 +28,7 @@ namespace Melvibex.PCLController
 
         public NetworkStatus GetNetworkStatus()
         {
-            // Any internet profile other than WiFi, including ethernet, counts as Mobile.
+            // Any internet profile other than WiFi, including ethernet, counts as carrier data.
             if (NetConnectivity.NetworkAccess == Xamarin.Essentials.NetworkAccess.Internet)
             {
                 var networkState = NetConnectivity.ConnectionProfiles;

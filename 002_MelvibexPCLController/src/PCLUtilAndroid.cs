@@ -127,7 +127,7 @@ namespace Melvibex.PCLController
                         return 1;
                     }
 
-                    int value = ComapreChar(pa, pb);
+                    int value = CompareChar(pa, pb);
                     if (value > 0)
                     {
                         return 1;
@@ -210,7 +210,7 @@ namespace Melvibex.PCLController
             }
         }
 
-        private int ComapreChar(char a, char b)
+        private int CompareChar(char a, char b)
         {
             // 比较两个字符，如果相等返回0，小于返回负数，大于返回正数
             int n = WeightCompareChar(a, b);

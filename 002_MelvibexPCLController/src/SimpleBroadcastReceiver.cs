@@ -9,18 +9,18 @@ namespace Melvibex.PCLController
     /// </summary>
     public class SimpleBroadcastReceiver : BroadcastReceiver
     {
-        private Action<string, string> todo;
+        private Action<string, string> onSignal;
 
-        public SimpleBroadcastReceiver(Action<string, string> todo)
+        public SimpleBroadcastReceiver(Action<string, string> onSignal)
         {
-            this.todo = todo;
+            this.onSignal = onSignal;
         }
 
         public override void OnReceive(Context context, Intent intent)
         {
-            if (this.todo != null)
+            if (this.onSignal != null)
             {
-                this.todo(intent.GetStringExtra(PCLUtil.SignalValue), intent.GetStringExtra(PCLUtil.SignalArgs));
+                this.onSignal(intent.GetStringExtra(PCLUtil.SignalValue), intent.GetStringExtra(PCLUtil.SignalArgs));
             }
         }
     }

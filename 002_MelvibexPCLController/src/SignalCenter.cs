@@ -11,7 +11,7 @@ namespace Melvibex.PCLController
     /// Synchronous signals within the process. Observers are held strongly until RemoveAllObservers
     /// and are called in the order they were added.
     /// </summary>
-    public static class SingalCenter
+    public static class SignalCenter
     {
         private static List<ISignalObserver> observerList = new List<ISignalObserver>();
 
