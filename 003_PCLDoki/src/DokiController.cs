@@ -45,7 +45,7 @@ namespace PCLDoki
 
 		static string CreateDeviceToken()
 		{
-			if (PCLDevice.GetOSType() != 0)
+			if (PCLDevice.GetOSType() != (int)OSType.iOS)
 			{
 				string key = "RandomMessageKeyStringUUID";
 				string id = PCLDevice.GetAndroidId();
@@ -171,7 +171,7 @@ namespace PCLDoki
 			{
 				if (accessToken == null)
 				{
-					accessToken = PCLSaver.LoadString("DokiKeyNames.AccessToken");
+					accessToken = PCLSaver.LoadString(DokiKeyNames.AccessToken);
 				}
 
 				return accessToken;
@@ -180,7 +180,7 @@ namespace PCLDoki
 			set
 			{
 				accessToken = value;
-				PCLSaver.SaveString("DokiKeyNames.AccessToken", accessToken);
+				PCLSaver.SaveString(DokiKeyNames.AccessToken, accessToken);
 			}
 		}
 
@@ -194,7 +194,7 @@ namespace PCLDoki
 
 		public static void GoToUpdate(IPCLController controller)
 		{
-			if (PCLDevice.GetOSType() != 0)
+			if (PCLDevice.GetOSType() != (int)OSType.iOS)
 			{
 				controller.Browse("https://play.google.com/store/apps/details?id=com.welrelio.dokidokipostbox");
 			}
@@ -224,7 +224,7 @@ namespace PCLDoki
 		{
 			CheckServerRequest request = new CheckServerRequest();
 
-			CheckServerResponse response = await DokiClient.SSLRequest<CheckServerResponse>("CheckServer.103", request, CancellationToken.None);
+			CheckServerResponse response = await DokiClient.SSLRequest<CheckServerResponse>(ProtocolNameS2.CheckServer, request, CancellationToken.None);
 
 			if (response == null)
 			{
@@ -285,7 +285,7 @@ namespace PCLDoki
 				ModelName = PCLDevice.GetModelName()
 			};
 
-			return await DokiClient.SSLRequest<AccessTokenResponse>("DeviceLogin.103", request, CancellationToken.None);
+			return await DokiClient.SSLRequest<AccessTokenResponse>(ProtocolNameS2.DeviceLogin, request, CancellationToken.None);
 		}
 
 		static async Task<AccessTokenResponse> LegacyLogin(string locale, int gender)
@@ -298,7 +298,7 @@ namespace PCLDoki
 				ModelName = PCLDevice.GetModelName()
 			};
 
-			return await DokiClient.SSLRequest<AccessTokenResponse>("LegacyLogin.103", request, CancellationToken.None);
+			return await DokiClient.SSLRequest<AccessTokenResponse>(ProtocolNameS2.LegacyLogin, request, CancellationToken.None);
 		}
 
 		static async Task<AccessTokenResponse> NewUser(string locale, int gender)
@@ -314,7 +314,7 @@ namespace PCLDoki
 				ModelName = PCLDevice.GetModelName()
 			};
 
-			return await DokiClient.SSLRequest<AccessTokenResponse>("NewUser.103", request, CancellationToken.None);
+			return await DokiClient.SSLRequest<AccessTokenResponse>(ProtocolNameS2.NewUser, request, CancellationToken.None);
 		}
 
 		/// <summary>
@@ -392,12 +392,12 @@ namespace PCLDoki
 				// With no saved value, the default is now, which makes the elapsed time close to
 				// zero. A fresh install therefore does not count as due for a refresh until 30
 				// seconds have passed, unless a push was received.
-				return PCLSaver.LoadObject<DateTime>("DokiKeyNames.LastRefreshTime", DateTime.Now);
+				return PCLSaver.LoadObject<DateTime>(DokiKeyNames.LastRefreshTime, DateTime.Now);
 			}
 
 			set
 			{
-				PCLSaver.SaveObject("DokiKeyNames.LastRefreshTime", value);
+				PCLSaver.SaveObject(DokiKeyNames.LastRefreshTime, value);
 			}
 		}
 
@@ -408,12 +408,12 @@ namespace PCLDoki
 				// Contains is used instead of an equality test, so any stored text that includes
 				// "true" counts as set. This assumes LoadString does not return null for a missing
 				// key.
-				return PCLSaver.LoadString("DokiKeyNames.PushReceived").Contains("true");
+				return PCLSaver.LoadString(DokiKeyNames.PushReceived).Contains("true");
 			}
 
 			set
 			{
-				PCLSaver.SaveString("DokiKeyNames.PushReceived", value ? "true" : "false");
+				PCLSaver.SaveString(DokiKeyNames.PushReceived, value ? "true" : "false");
 			}
 		}
 
@@ -444,7 +444,7 @@ namespace PCLDoki
 		{
 			InboxCountRequest request = new InboxCountRequest();
 
-			InboxCountResponse response = await DokiClient.SSLRequest<InboxCountResponse>("InboxCount.103", request, CancellationToken.None);
+			InboxCountResponse response = await DokiClient.SSLRequest<InboxCountResponse>(ProtocolNameS2.InboxCount, request, CancellationToken.None);
 
 			if (response != null)
 			{
@@ -476,7 +476,7 @@ namespace PCLDoki
 				RefreshNo = DokiInbox.LastMessage
 			};
 
-			RefreshInboxResponse response = await DokiClient.SSLRequest<RefreshInboxResponse>("RefreshInbox.103", request, token);
+			RefreshInboxResponse response = await DokiClient.SSLRequest<RefreshInboxResponse>(ProtocolNameS2.RefreshInbox, request, token);
 			if (response != null)
 			{
 				if (response.MessageNoList.Count > 0)
@@ -494,12 +494,12 @@ namespace PCLDoki
 		{
 			get
 			{
-				return PCLSaver.LoadObject<bool>("DokiKeyNames.NormalStatus", false);
+				return PCLSaver.LoadObject<bool>(DokiKeyNames.NormalStatus, false);
 			}
 
 			set
 			{
-				PCLSaver.SaveObject("DokiKeyNames.NormalStatus", value);
+				PCLSaver.SaveObject(DokiKeyNames.NormalStatus, value);
 			}
 		}
 
@@ -520,7 +520,7 @@ namespace PCLDoki
 
 			SyncInboxRequest request = new SyncInboxRequest();
 
-			SyncInboxResponse response = await DokiClient.SSLRequest<SyncInboxResponse>("SyncInbox.103", request, CancellationToken.None);
+			SyncInboxResponse response = await DokiClient.SSLRequest<SyncInboxResponse>(ProtocolNameS2.SyncInbox, request, CancellationToken.None);
 
 			if (response == null)
 			{
@@ -558,7 +558,7 @@ namespace PCLDoki
 				MessageCount = 2
 			};
 
-			GetPostcardResponse response = await DokiClient.SSLRequest<GetPostcardResponse>("GetPostcard.103", request, canceller);
+			GetPostcardResponse response = await DokiClient.SSLRequest<GetPostcardResponse>(ProtocolNameS2.GetPostcard, request, canceller);
 			if (response == null)
 			{
 				return false;
@@ -577,7 +577,7 @@ namespace PCLDoki
 				MessageCount = 10
 			};
 
-			GetPostcardResponse response = await DokiClient.SSLRequest<GetPostcardResponse>("GetPostcard.103", request, canceller);
+			GetPostcardResponse response = await DokiClient.SSLRequest<GetPostcardResponse>(ProtocolNameS2.GetPostcard, request, canceller);
 			if (response == null)
 			{
 				return false;
@@ -689,7 +689,7 @@ namespace PCLDoki
 				};
 
 				SimpleResponse response = await DokiClient.SSLRequest<SimpleResponse>(
-					"Captcha.103",
+					ProtocolNameS2.Captcha,
 					request, canceller);
 
 				controller.HideWaiting();
@@ -717,7 +717,7 @@ namespace PCLDoki
 			};
 
 			SimpleResponse response = await DokiClient.SSLRequest<SimpleResponse>(
-				"SafetyNet.103",
+				ProtocolNameS2.SafetyNet,
 				request, CancellationToken.None);
 
 			if (response == null)
@@ -742,7 +742,7 @@ namespace PCLDoki
 		public static async Task SyncHomeBoard()
 		{
 			HomeBoardListRequest request = new HomeBoardListRequest();
-			HomeBoardListResponse response = await DokiClient.SSLRequest<HomeBoardListResponse>("HomeBoardList.103", request, CancellationToken.None);
+			HomeBoardListResponse response = await DokiClient.SSLRequest<HomeBoardListResponse>(ProtocolNameS2.HomeBoardList, request, CancellationToken.None);
 			if (response != null)
 			{
 				List<string> updatedList = DokiHomeBoardCache.SaveLiveList(response.List);
@@ -752,7 +752,7 @@ namespace PCLDoki
 					{
 						List = updatedList
 					};
-					GetHomeBoardResponse detailResponse = await DokiClient.SSLRequest<GetHomeBoardResponse>("GetHomeBoard.103", detailRequest, CancellationToken.None);
+					GetHomeBoardResponse detailResponse = await DokiClient.SSLRequest<GetHomeBoardResponse>(ProtocolNameS2.GetHomeBoard, detailRequest, CancellationToken.None);
 					if (detailResponse != null)
 					{
 						DokiHomeBoardCache.AddRange(detailResponse.List);
@@ -897,7 +897,7 @@ namespace PCLDoki
 					ReservedNumber = 1
 				};
 
-				SimpleResponse response = await DokiClient.SSLRequest<SimpleResponse>("ReplyPostcard.103", request, token);
+				SimpleResponse response = await DokiClient.SSLRequest<SimpleResponse>(ProtocolNameS2.ReplyPostcard, request, token);
 
 				if (response != null)
 				{
@@ -981,7 +981,7 @@ namespace PCLDoki
 					MessageNo = msgNo
 				};
 
-				SimpleResponse response = await DokiClient.SSLRequest<SimpleResponse>("DeletePostcard.103", request, token);
+				SimpleResponse response = await DokiClient.SSLRequest<SimpleResponse>(ProtocolNameS2.DeletePostcard, request, token);
 
 				if (response != null)
 				{
@@ -1059,7 +1059,7 @@ namespace PCLDoki
 					WriterNo = writerNo
 				};
 
-				SimpleResponse response = await DokiClient.SSLRequest<SimpleResponse>("ReportPostcard.103", request, token);
+				SimpleResponse response = await DokiClient.SSLRequest<SimpleResponse>(ProtocolNameS2.ReportPostcard, request, token);
 
 				if (response != null)
 				{
@@ -1118,7 +1118,7 @@ namespace PCLDoki
 					Gender = gender
 				};
 
-				SimpleResponse response = await DokiClient.SSLRequest<SimpleResponse>("ChangeGender.103", request, token);
+				SimpleResponse response = await DokiClient.SSLRequest<SimpleResponse>(ProtocolNameS2.ChangeGender, request, token);
 
 				if (response != null)
 				{
@@ -1157,7 +1157,7 @@ namespace PCLDoki
 					Locale = locale
 				};
 
-				SimpleResponse response = await DokiClient.SSLRequest<SimpleResponse>("ChangeLocale.103", request, token);
+				SimpleResponse response = await DokiClient.SSLRequest<SimpleResponse>(ProtocolNameS2.ChangeLocale, request, token);
 
 				if (response != null)
 				{
@@ -1193,7 +1193,7 @@ namespace PCLDoki
 			{
 				CancellationToken token = controller.ShowWaiting(false);
 				GetLinkedAccountRequest request = new GetLinkedAccountRequest();
-				GetLinkedAccountResponse response = await DokiClient.SSLRequest<GetLinkedAccountResponse>("GetLinkedAccount.103", request, token);
+				GetLinkedAccountResponse response = await DokiClient.SSLRequest<GetLinkedAccountResponse>(ProtocolNameS2.GetLinkedAccount, request, token);
 
 				controller.HideWaiting();
 
@@ -1251,7 +1251,7 @@ namespace PCLDoki
 					OpenIdToken = facebookToken,
 					Name = name
 				};
-				SimpleResponse response = await DokiClient.SSLRequest<SimpleResponse>("RegisterOpenId.103", request, token);
+				SimpleResponse response = await DokiClient.SSLRequest<SimpleResponse>(ProtocolNameS2.RegisterOpenId, request, token);
 
 				if (response != null && response.ResultCode == 0)
 				{
@@ -1291,7 +1291,7 @@ namespace PCLDoki
 					OpenIdToken = googleToken,
 					Name = name
 				};
-				SimpleResponse response = await DokiClient.SSLRequest<SimpleResponse>("RegisterOpenId.103", request, token);
+				SimpleResponse response = await DokiClient.SSLRequest<SimpleResponse>(ProtocolNameS2.RegisterOpenId, request, token);
 
 				if (response != null && response.ResultCode == 0)
 				{
@@ -1341,7 +1341,7 @@ namespace PCLDoki
 					Gender = DokiOption.Gender
 				};
 
-				AccessTokenResponse response = await DokiClient.SSLRequest<AccessTokenResponse>("OpenIdLogin.103", request, token);
+				AccessTokenResponse response = await DokiClient.SSLRequest<AccessTokenResponse>(ProtocolNameS2.OpenIdLogin, request, token);
 				if (response == null)
 				{
 					return false;
@@ -1412,7 +1412,7 @@ namespace PCLDoki
 					Gender = DokiOption.Gender
 				};
 
-				AccessTokenResponse response = await DokiClient.SSLRequest<AccessTokenResponse>("OpenIdLogin.103", request, token);
+				AccessTokenResponse response = await DokiClient.SSLRequest<AccessTokenResponse>(ProtocolNameS2.OpenIdLogin, request, token);
 				if (response == null)
 				{
 					return false;
@@ -1490,7 +1490,7 @@ namespace PCLDoki
 					TargetGender = DokiOption.TargetGender,
 					WriterGender = DokiOption.Gender
 				};
-				SimpleResponse response = await DokiClient.SSLRequest<SimpleResponse>("NewPostcard.103", request, token);
+				SimpleResponse response = await DokiClient.SSLRequest<SimpleResponse>(ProtocolNameS2.NewPostcard, request, token);
 
 				if (response != null)
 				{
@@ -1528,11 +1528,11 @@ namespace PCLDoki
 		{
 			get
 			{
-				return PCLSaver.LoadString("DokiKeyNames.SavedPushId2");
+				return PCLSaver.LoadString(DokiKeyNames.SavedPushId);
 			}
 			set
 			{
-				PCLSaver.SaveString("DokiKeyNames.SavedPushId2", value);
+				PCLSaver.SaveString(DokiKeyNames.SavedPushId, value);
 			}
 		}
 
@@ -1540,12 +1540,12 @@ namespace PCLDoki
 		{
 			get
 			{
-				return PCLSaver.LoadString("DokiKeyNames.SavedVersion");
+				return PCLSaver.LoadString(DokiKeyNames.SavedVersion);
 			}
 
 			set
 			{
-				PCLSaver.SaveString("DokiKeyNames.SavedVersion", value);
+				PCLSaver.SaveString(DokiKeyNames.SavedVersion, value);
 			}
 		}
 
@@ -1561,7 +1561,7 @@ namespace PCLDoki
 						PushId = newPushId
 					};
 					// Uses the .107 endpoint, while every other call uses .103.
-					SyncPushIdResponse response = await DokiClient.SSLRequest<SyncPushIdResponse>("SyncPushId.107", request, CancellationToken.None);
+					SyncPushIdResponse response = await DokiClient.SSLRequest<SyncPushIdResponse>(ProtocolNameS2.SyncPushId, request, CancellationToken.None);
 					if (response != null && response.PushId != null)
 					{
 						// The ID is saved locally only when the ID sent ends with the one the
@@ -1619,7 +1619,7 @@ namespace PCLDoki
 			};
 
 			// The picture endpoint returns its download key in the AccessToken field.
-			AccessTokenResponse response = await DokiClient.SSLRequest<AccessTokenResponse>("GetPicture.103", request, CancellationToken.None);
+			AccessTokenResponse response = await DokiClient.SSLRequest<AccessTokenResponse>(ProtocolNameS2.GetPicture, request, CancellationToken.None);
 			if (response != null)
 			{
 				if (!string.IsNullOrEmpty(response.AccessToken))
@@ -1691,7 +1691,7 @@ namespace PCLDoki
 				Gender = DokiOption.Gender
 			};
 
-			SimpleResponse response = await DokiClient.SSLRequest<SimpleResponse>("ContactUs.103", request, token);
+			SimpleResponse response = await DokiClient.SSLRequest<SimpleResponse>(ProtocolNameS2.ContactUs, request, token);
 			// There is no try/finally, so an exception during the request leaves the waiting
 			// screen visible.
 			controller.HideWaiting();
@@ -1724,7 +1724,7 @@ namespace PCLDoki
 			CancellationToken token = controller.ShowWaiting(false);
 			DeleteUserRequest request = new DeleteUserRequest();
 
-			SimpleResponse response = await DokiClient.SSLRequest<SimpleResponse>("DeleteUser.103", request, token);
+			SimpleResponse response = await DokiClient.SSLRequest<SimpleResponse>(ProtocolNameS2.DeleteUser, request, token);
 			controller.HideWaiting();
 
 			if (response != null)

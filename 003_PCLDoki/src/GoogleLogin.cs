@@ -19,7 +19,7 @@ namespace PCLDoki
             get 
             {
                 // OS type 0 gets the iOS client ID; every other value gets the Android one.
-                if ((int)PCLDevice.GetOSType() == 0) 
+                if (PCLDevice.GetOSType() == (int)OSType.iOS) 
                 {
                     return "YOUR_IOS_CLIENT_ID.apps.googleusercontent.com";
                 }
@@ -40,7 +40,7 @@ namespace PCLDoki
             {
                 // The redirect must match the one registered for this client ID, and the same
                 // value is sent again when the code is exchanged.
-                if ((int)PCLDevice.GetOSType() == 0) 
+                if (PCLDevice.GetOSType() == (int)OSType.iOS) 
                 {
                     return "com.welrelio.dokidokipostbox:/com.googleusercontent.apps.YOUR_IOS_CLIENT_ID";
                 }
