@@ -1745,9 +1745,7 @@ namespace PCLDoki
 
 		public static bool CheckInternetConnected()
 		{
-			NetworkStatus type = PCLNetwork.GetReachability();
-
-			return type != NetworkStatus.NotReachable;
+			return PCLNetwork.GetReachability() != NetworkStatus.NotReachable;
 		}
 
 		public static async Task<bool> Loading(IPCLController controller)

@@ -142,8 +142,7 @@ namespace PCLDoki
             if (!url.StartsWith(URLScheme)) return false;
             try
             {
-                string code;
-                code = PCLUtil.ParseQueryString(url, "code");
+                string code = PCLUtil.ParseQueryString(url, "code");
 
                 // A blank code, such as when the user denied access, drops the callback without
                 // calling it.
