@@ -77,25 +77,25 @@ namespace PCLDoki
 			}
 
 			// iOS
-			string key2 = "RandomMessageKeyStringSavedDeviceID";
-			string id2 = PCLSaver.LoadFromKeychain(key2);
-			if (!string.IsNullOrEmpty(id2))
+			string deviceIdKey = "RandomMessageKeyStringSavedDeviceID";
+			string deviceId = PCLSaver.LoadFromKeychain(deviceIdKey);
+			if (!string.IsNullOrEmpty(deviceId))
 			{
-				return id2;
+				return deviceId;
 			}
 
-			id2 = PCLSaver.LoadString(key2);
-			if (!string.IsNullOrEmpty(id2))
+			deviceId = PCLSaver.LoadString(deviceIdKey);
+			if (!string.IsNullOrEmpty(deviceId))
 			{
-				PCLSaver.SaveToKeychain(key2, id2);
-				return id2;
+				PCLSaver.SaveToKeychain(deviceIdKey, deviceId);
+				return deviceId;
 			}
 
 			// The iOS token is the raw UUID with no hashing. It is written to the keychain only,
 			// not to plain storage.
-			id2 = PCLDevice.GetUUID();
-			PCLSaver.SaveToKeychain(key2, id2);
-			return id2;
+			deviceId = PCLDevice.GetUUID();
+			PCLSaver.SaveToKeychain(deviceIdKey, deviceId);
+			return deviceId;
 		}
 
 		/// <summary>
@@ -124,10 +124,10 @@ namespace PCLDoki
 			// full CreateDeviceToken path.
 			for (int i = 0; i < 3; i++)
 			{
-				string id2 = PCLSaver.LoadFromKeychain("RandomMessageKeyStringSavedDeviceID");
-				if (!string.IsNullOrEmpty(id2))
+				string deviceId = PCLSaver.LoadFromKeychain("RandomMessageKeyStringSavedDeviceID");
+				if (!string.IsNullOrEmpty(deviceId))
 				{
-					deviceToken = id2;
+					deviceToken = deviceId;
 					return;
 				}
 			}
@@ -813,18 +813,18 @@ namespace PCLDoki
 				}
 
 				// The same pattern as NextPost, in the opposite direction.
-				long nextMsgNo = DokiInbox.PrevMessage(msgNo);
-				if (nextMsgNo == msgNo)
+				long prevMsgNo = DokiInbox.PrevMessage(msgNo);
+				if (prevMsgNo == msgNo)
 				{
 					success = true;
 
 					return msgNo;
 				}
-				else if (await SyncThread(nextMsgNo, token))
+				else if (await SyncThread(prevMsgNo, token))
 				{
 					success = true;
 
-					return nextMsgNo;
+					return prevMsgNo;
 				}
 
 				return msgNo;
@@ -991,11 +991,11 @@ namespace PCLDoki
 
 						if (TimeToRefresh)
 						{
-							long repMsgNo = await RefreshInbox(token);
+							long refreshMsgNo = await RefreshInbox(token);
 
 							if (nextMsgNo == 0)
 							{
-								nextMsgNo = repMsgNo;
+								nextMsgNo = refreshMsgNo;
 							}
 						}
 
@@ -1069,11 +1069,11 @@ namespace PCLDoki
 
 						if (TimeToRefresh)
 						{
-							long repMsgNo = await RefreshInbox(token);
+							long refreshMsgNo = await RefreshInbox(token);
 
 							if (nextMsgNo == 0)
 							{
-								nextMsgNo = repMsgNo;
+								nextMsgNo = refreshMsgNo;
 							}
 						}
 

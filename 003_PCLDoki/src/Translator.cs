@@ -36,10 +36,10 @@ namespace PCLDoki
             var doc = new HtmlDocument();
             doc.LoadHtml(html);
 
-            var nodes = doc.DocumentNode.SelectSingleNode("//div[@class='result-container']");
-            if (nodes != null)
+            var node = doc.DocumentNode.SelectSingleNode("//div[@class='result-container']");
+            if (node != null)
             {
-                return HtmlEntity.DeEntitize(nodes.InnerText);
+                return HtmlEntity.DeEntitize(node.InnerText);
             }
             return string.Empty;
         }
