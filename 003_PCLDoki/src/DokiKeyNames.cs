@@ -2,7 +2,7 @@ using System;
 
 namespace PCLDoki {
 	/// <summary>
-	/// Server and ImageServer select the live hosts; Captcha is built from Server, so switching
+	/// A test and a real address of each server; Captcha is built from Server, so switching
 	/// Server moves it too.
 	/// </summary>
 	public class DokiAddress {
