@@ -120,7 +120,7 @@ namespace Melvibex.PCLController
 			return real.GetOrientation ();
 		}
 
-		public static ulong GetFreeSapce() {
+		public static ulong GetFreeSpace() {
 			return real.GetFreeSpace ();
 		}
 

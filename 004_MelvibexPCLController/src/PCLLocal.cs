@@ -126,12 +126,12 @@ namespace Melvibex.PCLController
 			// remove NEW-LINE-SEPARATOR
 			res = res.Replace ("\x2028", Environment.NewLine);
 			int index = 0;
-			string[] dummy = new string[] { "\" = \"" };
+			string[] separator = new string[] { "\" = \"" };
 			string[] lines = res.Split (new string[] { Environment.NewLine }, StringSplitOptions.None);
 			while (index < lines.Length) {
 				string line = lines [index++];
 				if (!String.IsNullOrWhiteSpace (line)) {
-					string[] words = line.Split (dummy, 2, StringSplitOptions.RemoveEmptyEntries);
+					string[] words = line.Split (separator, 2, StringSplitOptions.RemoveEmptyEntries);
 					if (words != null && words.Length == 2) {
 						string key = words [0];
 						string value = words [1];

@@ -57,7 +57,7 @@ namespace Melvibex.PCLController
 
 		#endregion
 
-		#region Reflaction
+		#region Reflection
 
 		public static string GetTypeName(Type type)
 		{
