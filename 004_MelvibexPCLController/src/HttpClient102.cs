@@ -130,8 +130,8 @@ namespace Melvibex.PCLController
 		}
 
 		/// <summary>
-		/// The body is the Base64 ciphertext of the JSON; default(T) covers empty, undecryptable or
-		/// unparsable replies.
+		/// The body is the Base64 ciphertext of the JSON; default(T) covers empty or unparsable
+		/// replies, and a reply that cannot be decrypted throws.
 		/// </summary>
 		protected async Task<T> Request<T>(string requestName, object request, byte[] key, CancellationToken token) {
 			string encrypted = PCLCrypto.Encrypt (request.ToJsonString (), key);
@@ -146,7 +146,7 @@ namespace Melvibex.PCLController
 		}
 
 		/// <summary>
-		/// Sends a JSON array of two strings: the plain ticket, then the request encrypted with the
+		/// Builds a JSON array of two strings: the plain ticket, then the request encrypted with the
 		/// session key.
 		/// </summary>
 		protected string TicketEncoding(object request) {

@@ -46,8 +46,8 @@ namespace Melvibex.PCLController
 		void HideKeyboard();
 
 		/// <summary>
-		/// The returned token is presumably cancelled when the user dismisses a cancellable waiting
-		/// screen; pair each call with HideWaiting.
+		/// The returned token is cancelled when the user dismisses a cancellable waiting screen;
+		/// pair each call with HideWaiting.
 		/// </summary>
 		CancellationToken ShowWaiting(bool cancellable = true);
 		void HideWaiting();
